@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Tekla.Structures;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using Tekla.Structures.Model.UI;
+using Tekla.Structures.Plugins;
+using pelnovel;
+
+namespace GarraVio
+{
+    [Plugin("GarraVio")]
+    [PluginUserInterface("GarraVio.GarraVioForm")]
+    public class GarraVio : PluginBase
+    {
+      //variables
+        private StructuresDataPlugin data;
+        private Model model;
+        private List<InputDefinition> inputs;
+        private CSLocalization localization;
+      #region constructor
+      public GarraVio(StructuresData _data)
+      {
+        data = new StructuresDataPlugin(this, _data);
+        model = new Model();
+      }
+      #endregion
+      #region for ui
+      public override List<InputDefinition> DefineInput()
+      {
+        // Localization is rebuilt on every entry point, because SetInputObjects below takes it and
+        // this instance may not have run the other entry point first.
+        ST();
+        Picker picker = new Picker();
+        inputs = new List<InputDefinition>();
+        // If a pick is cancelled or the picked object is not a Part, the cast gives null and
+        // reading Identifier throws. The empty catch then leaves zero or one input, and that list
+        // is still passed on.
+        try
+        {
+          Part firstPart = picker.PickObject(Picker.PickObjectEnum.PICK_ONE_PART) as Part;
+          Part secondPart = picker.PickObject(Picker.PickObjectEnum.PICK_ONE_PART) as Part;
+          inputs.Add(new InputDefinition(firstPart.Identifier));
+          inputs.Add(new InputDefinition(secondPart.Identifier));
+        }
+        catch
+        {
+        }
+        data.SetInputObjects(inputs, localization);
+        return inputs;
+      }
+      #endregion
+      #region messagebox
+      /// <summary>
+      /// Shows one modal box per entry, in list order, and always returns 1. An empty list shows
+      /// nothing.
+      /// </summary>
+      private int mb(ArrayList message)
+      {
+        int i = 0;
+        while (i < message.Count)
+        {
+          DialogResult dr = MessageBox.Show(message[i].ToString());
+          i++;
+        }
+        return 1;
+      }
+      #endregion
+      #region ProofSelection       
+      /// <summary>
+      /// The temporary beam is inserted and then deleted within this method, so it never stays in
+      /// the model.
+      /// </summary>
+      private void PS()
+      {
+        Beam b1 = new Beam(new Point(0.0, 0.0, 0.0), new Point(0.0, 100.0, 0.0));
+        Profile pr = b1.Profile;
+        b1.Profile.ProfileString = StringLookup.ata(18913);
+        b1.Insert();
+        b1.Class = StringLookup.ata(18904);
+        b1.Delete();
+      }
+      #endregion
+      #region Run
+      public override bool Run(List<InputDefinition> input)
+      {
+        ST();
+        // Null or empty input is the only case that reports failure. Every path below returns
+        // true.
+        if (input == null) return false;
+        if (input.Count <= 0) return false;
+        try
+        {
+          //protection
+          bool ObtainPermissionResult = false;
+          Security security = Security.GetInstance(); //singleton object                
+          security.SecretProgramNameString = StringLookup.ata(18899);
+          security.SecretVersionNumberString = StringLookup.ata(31266);
+          ObtainPermissionResult = security.ObtainPermission(true);
+          //Save Inputs
+          if (inputs == null)
+          {
+            inputs = input;
+            data.SetInputObjects(inputs, localization);
+          }
+          // Nothing is built unless both the licence check and the input check pass.
+          if (ObtainPermissionResult && data.isInputValid)
+          {
+            //setup
+            ArrayList message_box = new ArrayList();
+            model = new Model();
+            WorkPlaneHandler wph = model.GetWorkPlaneHandler();
+            TransformationPlane tp = wph.GetCurrentTransformationPlane();
+            SlabConnectionBuilder dr = new SlabConnectionBuilder(ref data, ref model, localization);
+            //begin
+            try
+            {
+              dr.CreateReferenceBeams(data.wall, data.slab);
+              dr.SetupWorkPlane(data.wall, data.slab);
+            }
+            catch { }
+            // The fitting cut is made only when this option is 0.
+            if (data.cutsCB2 == 0) dr.ApplyFittingCut(data.wall, data.slab);
+            dr.CalculateSpacings(data.wall, data.slab);
+            dr.PlaceJointDetails(data.wall, data.slab);
+            dr.PlaceCcpdDetails(data.wall, data.slab);
+            dr.PlaceBeamConnections(data.wall, data.slab);
+            dr.PlaceSeams(data.wall, data.slab);
+            dr.PlaceJointConnections(data.wall, data.slab);
+            dr.ApplyCutPlanes(data.wall, data.slab);
+            dr.PlaceCutContours(data.wall, data.slab);
+            //end
+            PS(); dr.DeleteHelperBeams();
+            wph.SetCurrentTransformationPlane(tp);
+            mb(message_box);
+          }
+        }
+        catch { }
+        return true;
+      }
+      #endregion
+      private void ST()
+      {
+        localization = new CSLocalization(StringLookup.ata(30775));
+      }
+    }
+}
