@@ -511,7 +511,7 @@ namespace GarraVio
                 // before it is returned.
                 result += path[i].ToString();
 
-                if(path[i] == '.')
+                if(i == path.LastIndexOf('.'))
                 {
 
                     result = string.Empty;

@@ -5,6 +5,7 @@ using Tekla.Structures;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
 using pelnovel;
+using Model = Tekla.Structures.Model.Model;
 using InputDefinition = Tekla.Structures.Plugins.PluginBase.InputDefinition;
 #endregion
 
