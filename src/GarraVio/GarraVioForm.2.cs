@@ -448,8 +448,8 @@ namespace GarraVio
             {
 
                 // Directory.GetFiles throws if a listed directory does not exist or the pattern is
-                // malformed; nothing here catches it.
-                foreach(string file in Directory.GetFiles(directory, pattern))
+                // malformed; nothing here catches it. An empty mask lists no file (Mono would throw).
+                foreach(string file in pattern.Length == 0 ? new string[0] : Directory.GetFiles(directory, pattern))
                 {
 
                     AddFileToCombo(file, ref names, combo);
