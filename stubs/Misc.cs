@@ -41,7 +41,10 @@ namespace Tekla.Structures.Datatype
         // The host's settings by name; the example host or a test may change them.
         public static readonly Dictionary<string, object> Values = new Dictionary<string, object>
         {
-            { "TeklaStructuresLanguage", "ENGLISH" }
+            { "TeklaStructuresLanguage", "ENGLISH" },
+            // The host's system and language folders: the stand-in has no installation, so its own folder.
+            { "XS_SYSTEM", AppDomain.CurrentDomain.BaseDirectory },
+            { "XS_LANGUAGE_FOLDER", AppDomain.CurrentDomain.BaseDirectory }
         };
 
         // null for an unknown setting.

@@ -1,0 +1,97 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using pelnovel;
+using Xunit;
+
+namespace GarraVio.Tests
+{
+    public class SecurityTests
+    {
+        const string RegistryPath = "Software\\Pelsavel Software\\PelsavelNET\\1.0.0.0 2015";
+
+        // Fixed inputs found by trying the decoder: two fields, and three fields whose last is no drive code.
+        const string TwoFields = "0000-0000-0000", ThreeFields = "AAAA-0000-2222";
+
+        // Waits for the message box the licence check shows on the dialog's thread (under Mono a
+        // form nested in MessageBox), closes it and returns the message it was given.
+        static string CloseMessageBox()
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                Form box = null;
+                try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().DeclaringType == typeof(MessageBox)); }
+                catch { }
+                if (box != null)
+                {
+                    string message = Security.GetInstance().returnMessage;
+                    box.Invoke((MethodInvoker)box.Close);
+                    return message;
+                }
+                Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async Task NoKeyIsRefusedAndATypedKeyOfBadCodeIsNotStored()
+        {
+            Assert.Null(Registry.CurrentUser.OpenSubKey(RegistryPath));
+            Assert.False(Security.GetInstance().ObtainPermission(true));
+
+            Task<string> messageBox = Task.Run(() => CloseMessageBox());
+            Assert.NotNull(LicenceDialog.Close(DialogResult.OK, ThreeFields));
+
+            Assert.Equal("NL#Ongeldige licentiesleutel", await messageBox);
+            Assert.Null(Registry.CurrentUser.OpenSubKey(RegistryPath));
+        }
+
+        // The typed key above has a bad drive code. The expired-date rule can't be reached without
+        // a valid key: the drive code is checked first.
+        [Fact]
+        public void KeyOfTooFewFieldsIsRefused()
+        {
+            Security security = Security.GetInstance();
+            MethodInfo test = typeof(Security).GetMethod("TestSerialNumber", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.False((bool)test.Invoke(security, new object[] { TwoFields, true }));
+            Assert.Equal("NL#naam niet correct", security.returnMessage);
+        }
+
+        [Fact]
+        public void SettingsRoundTripEachTypeInACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".config");
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("nl-NL");
+                Settings settings = new Settings(file);
+                settings.Open();
+                settings.Write("name", "wall 1");
+                settings.Write("count", 3);
+                settings.Write("on", true);
+                settings.Write("gap", 12.5);
+                settings.Save();
+                Assert.Contains("value=\"12.5\"", File.ReadAllText(file));
+
+                Settings read = new Settings(file);
+                read.Open();
+                Assert.Equal("wall 1", read.Read("name", ""));
+                Assert.Equal(3, read.Read("count", 0));
+                Assert.True(read.Read("on", false));
+                Assert.Equal(12.5, read.Read("gap", 0.0));
+                Assert.Equal(7, read.Read("absent", 7));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+    }
+}
