@@ -199,14 +199,15 @@ namespace Tekla.Structures.Geometry3d
 
     public static class MatrixFactory
     {
-        // Right-handed rotation by angle (radians) about the axis through the origin.
+        // Rotation by angle (radians) about the axis through the origin, clockwise seen from the
+        // axis tip (right-handed by -angle), as the plug-in turns its frames along a bent bar.
         public static Matrix Rotate(double angle, Vector axis)
         {
             Vector k = new Vector(axis);
             k.Normalize();
             Func<Vector, Vector> turn = v =>
             {
-                Point r = v * Math.Cos(angle) + Vector.Cross(k, v) * Math.Sin(angle) + k * (Vector.Dot(k, v) * (1 - Math.Cos(angle)));
+                Point r = v * Math.Cos(angle) + Vector.Cross(k, v) * Math.Sin(-angle) + k * (Vector.Dot(k, v) * (1 - Math.Cos(angle)));
                 return new Vector(r);
             };
             return new Matrix(turn(new Vector(1, 0, 0)), turn(new Vector(0, 1, 0)), turn(new Vector(0, 0, 1)), new Vector());

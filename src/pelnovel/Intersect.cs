@@ -37,8 +37,8 @@ namespace pelnovel
         }
 
         /// <summary>
-        /// Points where the segment from p1 to p2 meets the circle in the XY plane, ordered from
-        /// p1; a touching segment gives one point. The list is replaced.
+        /// Points where the line through p1 and p2 meets the circle in the XY plane, ordered from
+        /// p1 toward p2; a touching line gives one point. The list is replaced.
         /// </summary>
         public static void IntersectLineToCircle2D(Point p1, Point p2, Point center, double radius, ref List<Point> points)
         {
@@ -65,8 +65,7 @@ namespace pelnovel
                 ts.Add((-b + root) / (2 * a));
             }
             foreach (double t in ts)
-                if (t >= 0 && t <= 1)
-                    points.Add(new Point(p1.X + dx * t, p1.Y + dy * t, p1.Z + (p2.Z - p1.Z) * t));
+                points.Add(new Point(p1.X + dx * t, p1.Y + dy * t, p1.Z + (p2.Z - p1.Z) * t));
         }
     }
 }

@@ -1229,7 +1229,7 @@ namespace pelnovel
                 if (points.Count > 4 && Compare.LT(Geo.GetAngle3D(lastBufferPoint, points[4], points[2]), Constants.PI / 2d))
                 {
                     LineSegment firstBufferLine = new LineSegment(points[2], lastBufferPoint);
-                    double radiusHook = (double)this.Geometry.BendingRadiuses[2];
+                    double radiusHook = (double)this.Geometry.BendingRadiuses[1];
 
                     List<Point> bentLinePoints = GetBentPointsOnTwoSegment(lastBufferPoint, points[2], points[4], radiusHook);
                     Point cornerBufferStartFix = Geo.GetClosestPointBetweenPointAndLineSegment3D(bentLinePoints[1], firstBufferLine, true);
@@ -1609,6 +1609,7 @@ namespace pelnovel
                 this.EndHook = startHook;
 
                 this.Shape.Points.Reverse();
+                this.BendingRadiuses.Reverse();
             }
             /// <summary>
             /// Checks if start or end hook is vertical and can be side of the shape.
