@@ -79,7 +79,7 @@ namespace Tekla.Structures.Dialog
             WriteControl(control, value);
         }
 
-        /// <summary>The dialog's value of the attribute, else its stored value, else default(T).</summary>
+        /// <summary>The dialog's value of the attribute, else its stored value, else unset: default(T), "" for text.</summary>
         public T GetAttributeValue<T>(string attributeName)
         {
             object value = null;
@@ -88,6 +88,8 @@ namespace Tekla.Structures.Dialog
                     value = ReadControl(pair.Key);
             if (value == null)
                 Attributes.TryGetValue(attributeName, out value);
+            if (value == null && typeof(T) == typeof(string))
+                value = string.Empty;
             return value == null ? default(T) : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
         }
 
