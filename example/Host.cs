@@ -4,9 +4,9 @@
 // (DefineInput, then Run) and prints what the model then holds.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Tekla.Structures.Catalogs;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
@@ -22,7 +22,10 @@ namespace Host
         public static void Main(string[] args)
         {
             // The folder whose attribute files the dialog's connection rows list.
-            EnvironmentFiles.PropertyFileDirectories.Add(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "attributes"));
+            EnvironmentFiles.PropertyFileDirectories.Add(args.Length > 0 ? args[0] : AppDomain.CurrentDomain.BaseDirectory);
+            // The host's component catalog: one item of each type.
+            foreach (ComponentItem.ComponentTypeEnum type in Enum.GetValues(typeof(ComponentItem.ComponentTypeEnum)))
+                CatalogHandler.Items.Add(new ComponentItem { Name = type.ToString().ToLower(), Number = (int)type, Type = type });
             Part[] parts = BuildModel();
             PluginFormBase.Applied += attributes =>
             {
