@@ -419,7 +419,7 @@ internal class SlabConnectionBuilder
         if (((ArrayList)faceGroups[0]).Count == 0)
         {
             double middleY = (dslSolid.MinimumPoint.Y + dslSolid.MaximumPoint.Y) / 2;
-            faceGroups = Intersect.IntersectAllFaces(dslSolid, new Point(0, middleY, 0), new Point(1000, middleY, 0), new Point(0, middleY, 1000));
+            faceGroups.Add(Intersect.IntersectAllFaces(dslSolid, new Point(0, middleY, 0), new Point(1000, middleY, 0), new Point(0, middleY, 1000)));
         }
 
         // the largest face is used
@@ -684,8 +684,8 @@ internal class SlabConnectionBuilder
         // the raw central line ends.
         if (topOffsetSystem == 1 || topOffsetSystem == 4 || topOffsetSystem == 7)
         {
-            dobleDistance = dslSolid.MaximumPoint.X;
-            dobleDistance2 = dslSolid.MinimumPoint.X;
+            dobleDistance2 = dslSolid.MaximumPoint.X;
+            dobleDistance = dslSolid.MinimumPoint.X;
             dobbledistanceStart = (dslSolid.MinimumPoint.X + dslSolid.MaximumPoint.X) / 2;
         }
         else if (topOffsetSystem == 0 || topOffsetSystem == 3 || topOffsetSystem == 6)
@@ -823,7 +823,7 @@ internal class SlabConnectionBuilder
         else if (CdataPlugin.locationSystem == 2)
         {
             CdoubleTotalLength = CdoubleSecondLength - CdataPlugin.distStart - CdataPlugin.distEnd;
-            CdataPlugin.distStart = CdataPlugin.distStart + dobleDistance2;
+            CdataPlugin.distStart = CdataPlugin.distStart + dobleDistance;
         }
         else if (CdataPlugin.locationSystem == 3)
         {
@@ -1819,7 +1819,7 @@ internal class SlabConnectionBuilder
                         dobjproList.Add(cBeam2);
                     }
                 }
-                if (CdataPlugin.ccppCbVerRot[dloopCounter] != 0)
+                if (CdataPlugin.ccppVer[dloopCounter] != 0)
                 {
                     setpln.End();
                 }
@@ -1943,7 +1943,7 @@ internal class SlabConnectionBuilder
                     Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(19119)) + cseam.Name);
                 }
             }
-            if (CdataPlugin.ccpsCbVerRot[dloopCounter] != 0)
+            if (CdataPlugin.ccpsVer[dloopCounter] != 0)
             {
                 setpln.End();
             }
