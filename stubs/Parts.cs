@@ -145,15 +145,7 @@ namespace Tekla.Structures.Model
         private List<Point> Points() { return Contour.ContourPoints.Cast<Point>().ToList(); }
 
         // The outline's normal, by the sum of its edge cross products (any outline, convex or not).
-        private Vector Normal()
-        {
-            List<Point> p = Points();
-            Vector n = new Vector();
-            for (int i = 0; i < p.Count; i++)
-                n = new Vector(n + Vector.Cross(new Vector(p[i]), new Vector(p[(i + 1) % p.Count])));
-            n.Normalize();
-            return n;
-        }
+        private Vector Normal() { return Solid.Newell(Points()); }
 
         // Origin at the first contour point, X along the first edge, Y in the plate's plane.
         internal override CoordinateSystem Frame()
@@ -265,7 +257,7 @@ namespace Tekla.Structures.Model
                 yield return new List<Point> { points[i], points[(i + 1) % n], points[n + (i + 1) % n], points[n + i] };
         }
 
-        private static Vector Newell(List<Point> face)
+        internal static Vector Newell(List<Point> face)
         {
             Vector n = new Vector();
             for (int i = 0; i < face.Count; i++)

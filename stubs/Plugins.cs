@@ -7,17 +7,13 @@ namespace Tekla.Structures.Plugins
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class PluginAttribute : Attribute
     {
-        public PluginAttribute(string name) { Name = name; }
-
-        public string Name { get; }
+        public PluginAttribute(string name) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class PluginUserInterfaceAttribute : Attribute
     {
-        public PluginUserInterfaceAttribute(string description) { Description = description; }
-
-        public string Description { get; }
+        public PluginUserInterfaceAttribute(string description) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

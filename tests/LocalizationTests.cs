@@ -37,15 +37,13 @@ namespace GarraVio.Tests
         }
 
         [Fact]
-        public void MissingPickPromptIsTranslatedFromTheShippedTable()
+        public void DialogAndPromptAreTranslatedFromTheShippedTable()
         {
             try
             {
-                // The runner loads a shadow copy of the plug-in: the shipped table goes beside it.
-                string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Constants.LocalizationTable);
-                if (Path.GetFullPath(shipped) != Path.GetFullPath(Beside(Constants.LocalizationTable)))
-                    File.Copy(shipped, Beside(Constants.LocalizationTable), true);
                 HostSettings.Values["TeklaStructuresLanguage"] = "DUTCH";
+                using (GarraVioForm form = new GarraVioForm())
+                    Assert.Equal("attribuutbestanden", form.Controls.Find("finishLabel", true)[0].Text);
                 Picker.Answers.Clear();
                 new global::GarraVio.GarraVio(Host.Program.Fill(new Dictionary<string, object>())).DefineInput();
                 Assert.Equal("Selecteer de wand en daarna de vloer.", Operation.LastPrompt);

@@ -74,7 +74,7 @@ namespace pelnovel
 
         /// <summary>
         /// Welds part to beam with a copy of the given weld, made as a site or a shop weld by the
-        /// type; NONE makes no weld. True if the weld was inserted.
+        /// type; any other value makes no weld. True if the weld was inserted.
         /// </summary>
         public static bool ConnectPartToPart(Beam beam, ModelObject part, Constants.ConnectionType type, Weld weld)
         {

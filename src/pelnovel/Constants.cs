@@ -21,7 +21,6 @@ namespace pelnovel
         /// </summary>
         public enum ConnectionType
         {
-            NONE = 0,
             SITE_WELD = 1,
             SHOP_WELD = 2
         }

@@ -33,8 +33,7 @@ namespace pelnovel
 
         public static double GetDistanceBeetveenTwoPoints3D(Point p1, Point p2)
         {
-            double dx = p2.X - p1.X, dy = p2.Y - p1.Y, dz = p2.Z - p1.Z;
-            return Math.Sqrt(dx * dx + dy * dy + dz * dz);
+            return Distance.PointToPoint(p1, p2);
         }
 
         public static double GetDistanceBeetveenTwoPoints2D(Point p1, Point p2)
@@ -76,13 +75,7 @@ namespace pelnovel
         /// </summary>
         public static double GetAngle3D(Point origin, Point p1, Point p2)
         {
-            Vector v1 = GetVectorLineSegment(origin, p1);
-            Vector v2 = GetVectorLineSegment(origin, p2);
-            double l1 = v1.GetLength(), l2 = v2.GetLength();
-            if (l1 == 0 || l2 == 0)
-                return 0;
-            double cos = (v1.X * v2.X + v1.Y * v2.Y + v1.Z * v2.Z) / (l1 * l2);
-            return Math.Acos(Math.Max(-1.0, Math.Min(1.0, cos)));
+            return GetVectorLineSegment(origin, p1).GetAngleBetween(GetVectorLineSegment(origin, p2));
         }
 
         /// <summary>
