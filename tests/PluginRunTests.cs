@@ -13,8 +13,8 @@ namespace GarraVio.Tests
     public static class LicenceDialog
     {
         // Waits for the serial number dialog that the licence check opens on its own thread,
-        // and closes it with the given result after typing the key; returns it, or null if none.
-        public static pelnovel.SerialNumberDialog Close(DialogResult result, string key = "")
+        // and closes it with the given result; returns it, or null if none.
+        public static pelnovel.SerialNumberDialog Close(DialogResult result)
         {
             FieldInfo field = typeof(pelnovel.Security).GetField("serialNumberDialog", BindingFlags.Instance | BindingFlags.NonPublic);
             for (int i = 0; i < 200; i++)
@@ -22,11 +22,7 @@ namespace GarraVio.Tests
                 pelnovel.SerialNumberDialog dialog = (pelnovel.SerialNumberDialog)field.GetValue(pelnovel.Security.GetInstance());
                 if (dialog != null && dialog.IsHandleCreated && dialog.Visible)
                 {
-                    dialog.Invoke((MethodInvoker)delegate
-                    {
-                        dialog.Controls[0].Text = key;
-                        dialog.DialogResult = result;
-                    });
+                    dialog.Invoke((MethodInvoker)delegate { dialog.DialogResult = result; });
                     for (int j = 0; j < 100 && field.GetValue(pelnovel.Security.GetInstance()) != null; j++) Thread.Sleep(50);
                     return dialog;
                 }

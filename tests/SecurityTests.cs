@@ -3,8 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using Microsoft.Win32;
 using pelnovel;
 using Xunit;
@@ -18,36 +18,38 @@ namespace GarraVio.Tests
         // Fixed inputs found by trying the decoder: two fields, and three fields whose last is no drive code.
         const string TwoFields = "0000-0000-0000", ThreeFields = "AAAA-0000-2222";
 
-        // Waits for the message box the licence check shows on the dialog's thread (under Mono a
-        // form nested in MessageBox), closes it and returns the message it was given.
-        static string CloseMessageBox()
+        [Fact]
+        public void NoKeyIsRefusedAndATypedKeyOfBadCodeIsNotStored()
         {
-            for (int i = 0; i < 200; i++)
+            Security security = Security.GetInstance();
+            Assert.Null(Registry.CurrentUser.OpenSubKey(RegistryPath));
+            Assert.False(security.ObtainPermission(true));
+            Assert.NotNull(LicenceDialog.Close(DialogResult.Cancel));
+
+            // The dialog's thread body again, run on this thread: a timer here types the key, presses OK
+            // and closes each message box (WinForms under Mono is not safe across threads).
+            string message = null;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
             {
-                Form box = null;
-                try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().DeclaringType == typeof(MessageBox)); }
-                catch { }
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().DeclaringType == typeof(MessageBox));
+                SerialNumberDialog dialog = Application.OpenForms.OfType<SerialNumberDialog>().FirstOrDefault();
                 if (box != null)
                 {
-                    string message = Security.GetInstance().returnMessage;
-                    box.Invoke((MethodInvoker)box.Close);
-                    return message;
+                    message = security.returnMessage;
+                    box.Close();
                 }
-                Thread.Sleep(50);
-            }
-            return null;
-        }
+                else if (dialog != null && dialog.Visible && dialog.DialogResult == DialogResult.None)
+                {
+                    dialog.Controls[0].Text = ThreeFields;
+                    dialog.DialogResult = DialogResult.OK;
+                }
+            };
+            timer.Start();
+            typeof(Security).GetMethod("RunSerialNumberWindowThread", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(security, new object[] { true });
+            timer.Dispose();
 
-        [Fact]
-        public async Task NoKeyIsRefusedAndATypedKeyOfBadCodeIsNotStored()
-        {
-            Assert.Null(Registry.CurrentUser.OpenSubKey(RegistryPath));
-            Assert.False(Security.GetInstance().ObtainPermission(true));
-
-            Task<string> messageBox = Task.Run(() => CloseMessageBox());
-            Assert.NotNull(LicenceDialog.Close(DialogResult.OK, ThreeFields));
-
-            Assert.Equal("NL#Ongeldige licentiesleutel", await messageBox);
+            Assert.Equal("NL#Ongeldige licentiesleutel", message);
             Assert.Null(Registry.CurrentUser.OpenSubKey(RegistryPath));
         }
 
