@@ -101,7 +101,7 @@ namespace Tekla.Structures.Dialog.UIControls
         }
     }
 
-    /// <summary>A drop-down list drawing the image of each item's index from ImageList, with a tool tip.</summary>
+    /// <summary>A drop-down list with a tool tip; its ImageList holds no images here, so items show as text.</summary>
     public class ImageListComboBox : ComboBox
     {
         private readonly ToolTip toolTip = new ToolTip();
@@ -110,7 +110,6 @@ namespace Tekla.Structures.Dialog.UIControls
         public ImageListComboBox()
         {
             DropDownStyle = ComboBoxStyle.DropDownList;
-            DrawMode = DrawMode.OwnerDrawFixed;
         }
 
         public ImageList ImageList { get; set; }
@@ -123,22 +122,6 @@ namespace Tekla.Structures.Dialog.UIControls
                 toolTipText = value;
                 toolTip.SetToolTip(this, value);
             }
-        }
-
-        protected override void OnDrawItem(DrawItemEventArgs e)
-        {
-            e.DrawBackground();
-            if (e.Index >= 0)
-            {
-                int x = e.Bounds.X;
-                if (ImageList != null && e.Index < ImageList.Images.Count)
-                {
-                    e.Graphics.DrawImage(ImageList.Images[e.Index], x, e.Bounds.Y);
-                    x += ImageList.ImageSize.Width;
-                }
-                TextRenderer.DrawText(e.Graphics, Items[e.Index].ToString(), e.Font, new Point(x, e.Bounds.Y), e.ForeColor);
-            }
-            e.DrawFocusRectangle();
         }
 
         protected override void Dispose(bool disposing)
