@@ -3215,9 +3215,10 @@ internal class SlabConnectionBuilder
     //-----------------------------------------------------------------------------
     public void DeleteHelperBeams()
     {
-        // Must run last: the placement steps re-select these helper beams.
-        CmlcCentralLine.Delete();
-        Csepa.Delete();
-        Csepara.Delete();
+        // Must run last: the placement steps re-select these helper beams. After a failed step
+        // some of them may not have been made.
+        CmlcCentralLine?.Delete();
+        Csepa?.Delete();
+        Csepara?.Delete();
     }
 }

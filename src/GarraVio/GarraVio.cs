@@ -88,8 +88,8 @@ namespace GarraVio
       public override bool Run(List<InputDefinition> input)
       {
         ST();
-        // Null or empty input is the only case that reports failure. Every path below returns
-        // true.
+        // Null or empty input, or a step that throws, reports failure. A refused licence or
+        // invalid picks return true with nothing built.
         if (input == null) return false;
         if (input.Count <= 0) return false;
         try
@@ -120,25 +120,27 @@ namespace GarraVio
             {
               dr.CreateReferenceBeams(data.wall, data.slab);
               dr.SetupWorkPlane(data.wall, data.slab);
+              // The fitting cut is made only when this option is 0.
+              if (data.cutsCB2 == 0) dr.ApplyFittingCut(data.wall, data.slab);
+              dr.CalculateSpacings(data.wall, data.slab);
+              dr.PlaceJointDetails(data.wall, data.slab);
+              dr.PlaceCcpdDetails(data.wall, data.slab);
+              dr.PlaceBeamConnections(data.wall, data.slab);
+              dr.PlaceSeams(data.wall, data.slab);
+              dr.PlaceJointConnections(data.wall, data.slab);
+              dr.ApplyCutPlanes(data.wall, data.slab);
+              dr.PlaceCutContours(data.wall, data.slab);
             }
-            catch { }
-            // The fitting cut is made only when this option is 0.
-            if (data.cutsCB2 == 0) dr.ApplyFittingCut(data.wall, data.slab);
-            dr.CalculateSpacings(data.wall, data.slab);
-            dr.PlaceJointDetails(data.wall, data.slab);
-            dr.PlaceCcpdDetails(data.wall, data.slab);
-            dr.PlaceBeamConnections(data.wall, data.slab);
-            dr.PlaceSeams(data.wall, data.slab);
-            dr.PlaceJointConnections(data.wall, data.slab);
-            dr.ApplyCutPlanes(data.wall, data.slab);
-            dr.PlaceCutContours(data.wall, data.slab);
-            //end
-            PS(); dr.DeleteHelperBeams();
-            wph.SetCurrentTransformationPlane(tp);
+            finally
+            {
+              //end, also after a failed step
+              PS(); dr.DeleteHelperBeams();
+              wph.SetCurrentTransformationPlane(tp);
+            }
             mb(message_box);
           }
         }
-        catch { }
+        catch { return false; }
         return true;
       }
       #endregion
