@@ -475,7 +475,7 @@ internal class SlabConnectionBuilder
         int dobleExtraSpaceTemp = 0;
         dblMaxLength = double.MinValue;
         double x_t7 = 0;
-        // Finds the vertex with the largest X within 50 of the top Z.
+        // Finds the vertex with the largest X within 50 of the top Z. Ties on X keep the lower Z.
         for (int i = 0; i < Calist.Count; i++)
         {
             Point array_pnt_2 = Calist[i] as Point;
@@ -484,12 +484,12 @@ internal class SlabConnectionBuilder
                 bool bool_4 = true;
                 if (Compare.EQ(array_pnt_2.X, dblMaxLength))
                 {
-                    if (Compare.GT(array_pnt_2.Y, x_t7)) bool_4 = false;
+                    if (Compare.GT(array_pnt_2.Z, x_t7)) bool_4 = false;
                 }
                 if (bool_4)
                 {
                     dblMaxLength = array_pnt_2.X;
-                    x_t7 = array_pnt_2.Y;
+                    x_t7 = array_pnt_2.Z;
                     dobleExtraSpaceTemp = i;
                 }
             }
@@ -1231,10 +1231,10 @@ internal class SlabConnectionBuilder
                         {
                             Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(18990)) + dcldetT.Name);
                         }
-                        if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
-                        {
-                            dcwpcadd.SetCurrentTransformationPlane(dccurspcadd);
-                        }
+                    }
+                    if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
+                    {
+                        dcwpcadd.SetCurrentTransformationPlane(dccurspcadd);
                     }
                 }
                 // Closes the SetPlane opened for this row's vertical location.
@@ -1513,7 +1513,8 @@ internal class SlabConnectionBuilder
             edgeEnd = csSecond.Origin + csSecond.AxisX;
         }
         // Both candidate directions along the second part's edge are 500 long. The one whose tip
-        // is nearer Csepa's start is used.
+        // is farther from Csepa's start (a point inside the second part) is used, so that type 7
+        // runs into the second part across the joint.
         Vector backward = new Vector(edgeStart - edgeEnd);
         Vector forward = new Vector(edgeEnd - edgeStart);
         backward.Normalize(500);

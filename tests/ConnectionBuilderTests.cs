@@ -155,8 +155,10 @@ namespace GarraVio.Tests
             Assert.Contains("main 1, secondary 2, shop, size 6/5", Model.GetObjects().Last().ToString());
         }
 
-        // A row placed at a vertical location works in a plane of its own, which it must close again.
+        // A row placed at a vertical location, or on the wall at each position, works in a plane of
+        // its own, which it must close again (ata(19046) names a component row).
         [Theory]
+        [InlineData("ccpd_name1=19046;ccpd_create_pos1=3")]
         [InlineData("ccpp_name1=part;ccpp_create_pos1=3;ccpp_ver1=3")]
         [InlineData("ccps_name1=seam;ccps_create_pos1=3;ccps_ver1=3")]
         public void RowsAtAVerticalLocationRestoreTheWorkPlane(string values)
@@ -169,6 +171,7 @@ namespace GarraVio.Tests
             dr.SetupWorkPlane(data.wall, data.slab);
             dr.CalculateSpacings(data.wall, data.slab);
             TransformationPlane plane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+            dr.PlaceCcpdDetails(data.wall, data.slab);
             dr.PlaceBeamConnections(data.wall, data.slab);
             dr.PlaceSeams(data.wall, data.slab);
 
