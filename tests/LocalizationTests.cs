@@ -72,10 +72,12 @@ namespace GarraVio.Tests
             {
                 Form form = new Form();
                 Label marked = new Label { Text = "%title" }, plain = new Label { Text = "a" };
+                plain.ContextMenu = new ContextMenu(new[] { new MenuItem("%title") });
                 form.Controls.AddRange(new Control[] { marked, plain });
                 Load("DUTCH", Table).Localize(form);
                 Assert.Equal("Titel", marked.Text);
                 Assert.Equal("a", plain.Text);
+                Assert.Equal("Titel", plain.ContextMenu.MenuItems[0].Text);
             }
             finally { HostSettings.Values["TeklaStructuresLanguage"] = "ENGLISH"; }
         }

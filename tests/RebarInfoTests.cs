@@ -42,6 +42,9 @@ namespace GarraVio.Tests
             // 1000 + d / 2 and 500 + d / 2.
             Assert.Equal(new[] { 1010.0, 510.0 }, Lengths(info));
             Assert.Equal(90, info.BendingYAngles[1], 6);
+            // With its first leg towards -Y, the first frame still runs along that leg.
+            RebarInfo turned = new RebarInfo(Bar<SingleRebar>(40, 0, 0, 0, 0, -1000, 0, 500, -1000, 0), 0);
+            Assert.Equal(new[] { 0.0, 90 }, turned.BendingYAngles.Select(a => Math.Round(a, 6)));
         }
 
         [Fact]

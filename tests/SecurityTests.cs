@@ -88,6 +88,16 @@ namespace GarraVio.Tests
                 Assert.True(read.Read("on", false));
                 Assert.Equal(12.5, read.Read("gap", 0.0));
                 Assert.Equal(7, read.Read("absent", 7));
+
+                // A first save that fails (here its folder is a file) saves to the file named now,
+                // with the values written before it.
+                Settings moved = new Settings(Path.Combine(file, "moved.config"));
+                moved.Open();
+                moved.Write("name", "slab");
+                moved.FileName = file;
+                moved.Save();
+                read.Open();
+                Assert.Equal("slab", read.Read("name", ""));
             }
             finally
             {

@@ -545,7 +545,8 @@ namespace pelnovel
 
       // localize rest of the control
       if (control.ContextMenu != null)
-        this.LocalizeControl(control.ContextMenu);
+        foreach (MenuItem item in control.ContextMenu.MenuItems)
+          this.Localize(item);
       if (control.ContextMenuStrip != null)
         this.LocalizeControl(control.ContextMenuStrip);
 

@@ -787,6 +787,8 @@ namespace pelnovel
             // The first system has X along the first segment's plan direction, so the first bend
             // is measured against its own run.
             double rotationZ = v1.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG;
+            // The angle between is unsigned: a segment towards -Y turns the other way.
+            if (v1.Y < 0) rotationZ = -rotationZ;
 
             Matrix rot = MatrixFactory.Rotate(-(rotationZ * Constants.DEG_TO_RAD), new Vector(0, 0, 1000));
             Point vector = rot.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));

@@ -75,8 +75,11 @@ namespace pelnovel
             }
             catch
             {
-                //If save fails, the file probably doesn't exist
+                //If save fails, the file probably doesn't exist: reopen it and write the values again
+                KeyValueConfigurationCollection pending = Config.AppSettings.Settings;
                 Open();
+                foreach (string name in pending.AllKeys)
+                    Private_Write(name, pending[name].Value);
                 // If Open fails again here, Config may still be the earlier object, and this
                 // second Save is not guarded, so its exception reaches the caller.
                 Config.Save();
