@@ -749,6 +749,8 @@ internal class SlabConnectionBuilder
             Point APPointTemp2 = Projection.PointToLine(CmlcCentralLine.EndPoint, APLine);
             dobleDistance = APPointTemp.X;
             dobleDistance2 = APPointTemp2.X;
+            // The central line may run either way; the extent is kept from low to high X.
+            if (dobleDistance > dobleDistance2) Swap<double>(ref dobleDistance, ref dobleDistance2);
             dobbledistanceStart = (dobleDistance + dobleDistance2) / 2;
         }
         else
@@ -861,13 +863,13 @@ internal class SlabConnectionBuilder
         _CdblLength[0] = CdataPlugin.distStart;
         _CdblLength[1] = CdoubleTotalLength;
 
-        // CdblEndList gets the start for leftRight 0 or 2 and the end for leftRight 0 or 1. Any
-        // other value leaves it empty.
-        if (CdataPlugin.leftRight == 0 || CdataPlugin.leftRight == 2)
+        // CdblEndList gets the start for leftRight 0 or 1 and the end for leftRight 0 or 2, as
+        // the positions below. Any other value leaves it empty.
+        if (CdataPlugin.leftRight == 0 || CdataPlugin.leftRight == 1)
         {
             CdblEndList.Add(new Point(_CdblLength[0], 0, 0));
         }
-        if (CdataPlugin.leftRight == 0 || CdataPlugin.leftRight == 1)
+        if (CdataPlugin.leftRight == 0 || CdataPlugin.leftRight == 2)
         {
             CdblEndList.Add(new Point(_CdblLength[0] + _CdblLength[1], 0, 0));
         }

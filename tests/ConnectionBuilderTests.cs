@@ -114,6 +114,8 @@ namespace GarraVio.Tests
         [InlineData("location_system=6", "1400 1500 1600")] // 100 either side of the joint's middle
         [InlineData("location_system=1;left_right=1", "100 3000")] // no end position
         [InlineData("location_system=1;left_right=2", "3000 5900")] // no start position
+        [InlineData("location_system=1;left_right=1;ccpd_create_pos1=3", "100")] // the ends alike
+        [InlineData("top_offset_system=2;location_system=2", "-900 1500 3900")] // central line run from either end
         [InlineData("location_system=1;extra_dist_start=200 300;extra_dist_end=200", "100 300 600 3150 5700 5900")] // (5800 - 700) / 2
         [InlineData("ccpd_create_pos1=2", "1500")]
         [InlineData("ccpd_create_pos1=5;distanceList1=-1000 500 2*3000 4500", "500 3000 3000")] // only inside the joint
