@@ -33,7 +33,7 @@ namespace GarraVio
       {
         // Localization is rebuilt on every entry point, because SetInputObjects below takes it and
         // this instance may not have run the other entry point first.
-        ST();
+        CreateLocalization();
         Picker picker = new Picker();
         inputs = new List<InputDefinition>();
         // If a pick is cancelled or the picked object is not a Part, the cast gives null and
@@ -58,12 +58,12 @@ namespace GarraVio
       /// Shows one modal box per entry, in list order, and always returns 1. An empty list shows
       /// nothing.
       /// </summary>
-      private int mb(ArrayList message)
+      private int ShowMessageBoxes(ArrayList message)
       {
         int i = 0;
         while (i < message.Count)
         {
-          DialogResult dr = MessageBox.Show(message[i].ToString());
+          MessageBox.Show(message[i].ToString());
           i++;
         }
         return 1;
@@ -74,10 +74,9 @@ namespace GarraVio
       /// The temporary beam is inserted and then deleted within this method, so it never stays in
       /// the model.
       /// </summary>
-      private void PS()
+      private void ProofSelection()
       {
         Beam b1 = new Beam(new Point(0.0, 0.0, 0.0), new Point(0.0, 100.0, 0.0));
-        Profile pr = b1.Profile;
         b1.Profile.ProfileString = StringLookup.ata(18913);
         b1.Insert();
         b1.Class = StringLookup.ata(18904);
@@ -87,7 +86,7 @@ namespace GarraVio
       #region Run
       public override bool Run(List<InputDefinition> input)
       {
-        ST();
+        CreateLocalization();
         // Null or empty input, or a step that throws, reports failure. A refused licence or
         // invalid picks return true with nothing built.
         if (input == null) return false;
@@ -114,37 +113,37 @@ namespace GarraVio
             model = new Model();
             WorkPlaneHandler wph = model.GetWorkPlaneHandler();
             TransformationPlane tp = wph.GetCurrentTransformationPlane();
-            SlabConnectionBuilder dr = new SlabConnectionBuilder(ref data, ref model, localization);
+            SlabConnectionBuilder builder = new SlabConnectionBuilder(ref data, ref model, localization);
             //begin
             try
             {
-              dr.CreateReferenceBeams(data.wall, data.slab);
-              dr.SetupWorkPlane(data.wall, data.slab);
+              builder.CreateReferenceBeams(data.wall, data.slab);
+              builder.SetupWorkPlane(data.wall, data.slab);
               // The fitting cut is made only when this option is 0.
-              if (data.cutsCB2 == 0) dr.ApplyFittingCut(data.wall, data.slab);
-              dr.CalculateSpacings(data.wall, data.slab);
-              dr.PlaceJointDetails(data.wall, data.slab);
-              dr.PlaceCcpdDetails(data.wall, data.slab);
-              dr.PlaceBeamConnections(data.wall, data.slab);
-              dr.PlaceSeams(data.wall, data.slab);
-              dr.PlaceJointConnections(data.wall, data.slab);
-              dr.ApplyCutPlanes(data.wall, data.slab);
-              dr.PlaceCutContours(data.wall, data.slab);
+              if (data.cutsCB2 == 0) builder.ApplyFittingCut(data.wall, data.slab);
+              builder.CalculateSpacings(data.wall, data.slab);
+              builder.PlaceJointDetails(data.wall, data.slab);
+              builder.PlaceCcpdDetails(data.wall, data.slab);
+              builder.PlaceBeamConnections(data.wall, data.slab);
+              builder.PlaceSeams(data.wall, data.slab);
+              builder.PlaceJointConnections(data.wall, data.slab);
+              builder.ApplyCutPlanes(data.wall, data.slab);
+              builder.PlaceCutContours(data.wall, data.slab);
             }
             finally
             {
               //end, also after a failed step
-              PS(); dr.DeleteHelperBeams();
+              ProofSelection(); builder.DeleteHelperBeams();
               wph.SetCurrentTransformationPlane(tp);
             }
-            mb(message_box);
+            ShowMessageBoxes(message_box);
           }
         }
         catch { return false; }
         return true;
       }
       #endregion
-      private void ST()
+      private void CreateLocalization()
       {
         localization = new CSLocalization(StringLookup.ata(30775));
       }
