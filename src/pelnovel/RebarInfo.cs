@@ -445,7 +445,7 @@ namespace pelnovel
                 lenNo360 += 180;
             }
 
-            return lenNo360 * (toRadians ? (Math.PI / 180) : 1);
+            return lenNo360 * (toRadians ? Constants.DEG_TO_RAD : 1);
         }
         /// <summary>
         /// Gets point moved from given point against given direction by given part of vector length.
@@ -730,7 +730,7 @@ namespace pelnovel
                 }
                 else
                 {
-                    newCsNormalAngle = Geo.GetAngle3D(origin, v, plane) * (180 / Math.PI);
+                    newCsNormalAngle = Geo.GetAngle3D(origin, v, plane) * Constants.RAD_TO_DEG;
                 }
 
                 if (Compare.LT(plane.Z, v.Z))
@@ -1147,7 +1147,7 @@ namespace pelnovel
                 if (Compare.GE(bendingAngle, 360))
                 {
                     Point diameterPoint = new Point(radius, rebarGeometry.Diameter, 0);
-                    rotationAngle = Geo.GetAngle3D(origin, radiusPoint, diameterPoint) * (180 / Math.PI);
+                    rotationAngle = Geo.GetAngle3D(origin, radiusPoint, diameterPoint) * Constants.RAD_TO_DEG;
                 }
             }
             else
@@ -1159,7 +1159,7 @@ namespace pelnovel
                 double turns = Geo.GetDistanceBeetveenTwoPoints3D(axis.Point1, axis.Point2) / spacing;
                 length = circumference * turns;
                 double ratio = spacing / radius;
-                rotationAngle = Math.Asin(ratio) * (180 / Math.PI);
+                rotationAngle = Math.Asin(ratio) * Constants.RAD_TO_DEG;
                 // Asin is NaN when spacing exceeds the radius. The pitch is then capped at 90° and
                 // the length scaled by spacing / radius.
                 if (double.IsNaN(rotationAngle))
