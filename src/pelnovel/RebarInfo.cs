@@ -436,16 +436,16 @@ namespace pelnovel
             {
                 angle += 360;
             }
-            double lenNo360 = angle % 360;
+            double normalizedAngle = angle % 360;
 
             // An exact 90° result pointing down in Y is turned into 270°, because Atan cannot tell
             // the two apart.
-            if (Compare.EQ(lenNo360, 90) && Compare.LT(perpendicularLineUpperPoint.Y, point1.Y))
+            if (Compare.EQ(normalizedAngle, 90) && Compare.LT(perpendicularLineUpperPoint.Y, point1.Y))
             {
-                lenNo360 += 180;
+                normalizedAngle += 180;
             }
 
-            return lenNo360 * (toRadians ? Constants.DEG_TO_RAD : 1);
+            return normalizedAngle * (toRadians ? Constants.DEG_TO_RAD : 1);
         }
         /// <summary>
         /// Gets point moved from given point against given direction by given part of vector length.
@@ -470,9 +470,9 @@ namespace pelnovel
         /// <param name="cornerPoint"></param>
         /// <param name="firstPoint"></param>
         /// <param name="secondPoint"></param>
-        /// <param name="diameter"></param>
+        /// <param name="radius"></param>
         /// <returns></returns>
-        private static List<Point> GetBentPointsOnTwoSegment(Point cornerPoint, Point firstPoint, Point secondPoint, double diameter)
+        private static List<Point> GetBentPointsOnTwoSegment(Point cornerPoint, Point firstPoint, Point secondPoint, double radius)
         {
             if (cornerPoint == null || firstPoint == null || secondPoint == null)
             {
@@ -495,8 +495,8 @@ namespace pelnovel
             // This is the tangent distance from the corner to where the arc touches each leg,
             // radius / tan(half angle). Example: for a 90° corner with radius 20, tan 45° is 1, so
             // both tangent points lie 20 from the corner.
-            double lNotCorner = diameter / aBetween;
-            double l = diameter;
+            double lNotCorner = radius / aBetween;
+            double arcRadius = radius;
 
             double vec1 = Geo.GetVectorLength2D(p1top0);
             double vec2 = Geo.GetVectorLength2D(p2top0);
@@ -506,7 +506,7 @@ namespace pelnovel
             if (lNotCorner > minv)
             {
                 lNotCorner = minv;
-                l = minv * aBetween;
+                arcRadius = minv * aBetween;
             }
 
             // tangent points on both segments
@@ -516,7 +516,7 @@ namespace pelnovel
             // now the point on the other side of the corner
             Point p33 = new Point(cornerPoint.X * 2 - p11.X - p22.X, cornerPoint.Y * 2 - p11.Y - p22.Y);
             double vec3 = Geo.GetVectorLength2D(p33);
-            double vec32 = Geo.GetVectorLength2D(lNotCorner, l);
+            double vec32 = Geo.GetVectorLength2D(lNotCorner, arcRadius);
 
             // use the corner point and go outwards
             Point pCenter = GetPointFromVectorPointDistance(cornerPoint, vec32, vec3, p33.X, p33.Y);
@@ -528,8 +528,8 @@ namespace pelnovel
             List<double> angles = new List<double>() { a11, a11 - 90, a12 + 90, a12, a11 + 90, a12 - 90 };
             foreach (double a in angles)
             {
-                double x = pCenter.X + Math.Cos(a * Math.PI / 180 - (Math.PI / 2)) * l;
-                double y = pCenter.Y + Math.Sin(a * Math.PI / 180 - (Math.PI / 2)) * l;
+                double x = pCenter.X + Math.Cos(a * Math.PI / 180 - (Math.PI / 2)) * arcRadius;
+                double y = pCenter.Y + Math.Sin(a * Math.PI / 180 - (Math.PI / 2)) * arcRadius;
                 Point p = new Point(x, y);
                 bentPoints.Add(p);
             }
@@ -560,8 +560,8 @@ namespace pelnovel
             SetPlane setPlane = new SetPlane(new Model());
             setPlane.Add(new Point[] { firstHookPoint, cornerFix, lastBufferPoint });
             setPlane.Begin(Geo.GetCoordinateSystemFromPolygon(new List<Point>() { firstHookPoint, cornerFix, lastBufferPoint }));
-            double outerOuterDiameter = (double)rebarGeometryIfHook.BendingRadiuses[indexIfHook];
-            double recalculatingDiameter = rebarGeometryIfHook.Diameter;
+            double bendingRadius = (double)rebarGeometryIfHook.BendingRadiuses[indexIfHook];
+            double barDiameter = rebarGeometryIfHook.Diameter;
             List<Point> bentPoints1 = new List<Point>();
 
             bentPoints1.Add(firstHookPoint);
@@ -575,7 +575,7 @@ namespace pelnovel
             double angle = angleDirectionValue * (Math.PI / 2);
             // The legs are offset by bending radius plus half the bar diameter. Where the two
             // offset lines cross is the arc centre.
-            double distance = outerOuterDiameter + (recalculatingDiameter / 2d);
+            double distance = bendingRadius + (barDiameter / 2d);
 
             Point pointFirstStart = Geo.GetPointByAngleDistance2D(firstHookPoint, cornerFix, angle, distance);
             Point pointFirstEnd = Geo.GetPointByAngleDistance2D(cornerFix, firstHookPoint, (-angle), distance);
@@ -587,13 +587,13 @@ namespace pelnovel
             LineSegment intersection = global::Tekla.Structures.Geometry3d.Intersection.LineToLine(line1, line2);
 
             // center of the arc
-            Point pLineGemPosition = intersection.Point1;
+            Point arcCenter = intersection.Point1;
 
             // intersection with arc
             List<Point> pointsOfIntersection = new List<Point>();
             // Intersections of the first leg with the circle of that radius give the start of a
             // bisection between that point and the corner.
-            Intersect.IntersectLineToCircle2D(firstHookPoint, cornerFix, pLineGemPosition, distance, ref pointsOfIntersection);
+            Intersect.IntersectLineToCircle2D(firstHookPoint, cornerFix, arcCenter, distance, ref pointsOfIntersection);
 
             Point pointOnRealArc = null;
 
@@ -608,8 +608,8 @@ namespace pelnovel
                 {
                     Point centerPoint = Geo.MovePointOnLine(startPoint, endPoint, (Geo.GetDistanceBeetveenTwoPoints3D(startPoint, endPoint) / 2d));
 
-                    Point startPointSegmentDistance = Geo.GetPointByAngleDistance2D(centerPoint, endPoint, angle, 1000);
-                    Intersect.IntersectLineToCircle2D(centerPoint, startPointSegmentDistance, pLineGemPosition, outerOuterDiameter + recalculatingDiameter, ref pointsOfIntersection);
+                    Point rayEndPoint = Geo.GetPointByAngleDistance2D(centerPoint, endPoint, angle, 1000);
+                    Intersect.IntersectLineToCircle2D(centerPoint, rayEndPoint, arcCenter, bendingRadius + barDiameter, ref pointsOfIntersection);
 
                     // A single intersection means the ray only touches the circle. The current
                     // start point is then taken as on the arc.
