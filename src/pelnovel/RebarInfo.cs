@@ -41,7 +41,7 @@ namespace pelnovel
             List<Point> geometryWithHooksPoints = this.Geometry.Shape.Points.Cast<Point>().ToList();
             List<Point> geometryWithoutHooksPoints = null;
             Tekla.Structures.Model.RebarGeometry geometryWithoutHooksWithUpdatedPoints = null;
-            LineSegment geometryWithoutHooksCSOrigin = null;
+            LineSegment circleAxis = null;
             bool moveAround = false;
             double newCsNormalAngle = 0;
 
@@ -69,7 +69,7 @@ namespace pelnovel
             }
             
             // Circular rebar groups are replaced by a line along their axis.
-            this.CorrectPoints(geometryWithoutHooks, ref geometryWithHooksPoints, out geometryWithoutHooksPoints, out geometryWithoutHooksWithUpdatedPoints, out geometryWithoutHooksCSOrigin, out moveAround, out newCsNormalAngle);
+            this.CorrectPoints(geometryWithoutHooks, ref geometryWithHooksPoints, out geometryWithoutHooksPoints, out geometryWithoutHooksWithUpdatedPoints, out circleAxis, out moveAround, out newCsNormalAngle);
             // Bend angles and rotations around x axis are calculated and segments are created.
             this.GetBendingAndRotation(geometryWithHooksPoints);
             // Segment lengths are corrected by the bending radiuses.
@@ -90,7 +90,7 @@ namespace pelnovel
             // length is not rounded.
             this.ForEach(s => s.Round(1));
 
-            this.UpdateCircleRebarSegment(geometryWithoutHooksPoints, geometryWithoutHooksWithUpdatedPoints, geometryWithoutHooksCSOrigin, moveAround, newCsNormalAngle);
+            this.UpdateCircleRebarSegment(geometryWithoutHooksPoints, geometryWithoutHooksWithUpdatedPoints, circleAxis, moveAround, newCsNormalAngle);
 
             // Recomputed at the end because merging hooks and replacing circle segments shifts the
             // indexes.
@@ -650,24 +650,24 @@ namespace pelnovel
         /// Replaces points of circle rebar group by a line along its axis.
         /// </summary>
         /// <param name="rebarGeometryWithoutHooks"></param>
-        /// <param name="rebarGeometryWithHooksPointsPointsWithNotUpdatedPoints"></param>
-        /// <param name="rebarGeometryWithoutHooksPointsWithUpdatedPointsSecond"></param>
+        /// <param name="geometryWithHooksPoints"></param>
+        /// <param name="geometryWithoutHooksPoints"></param>
         /// <param name="rebarGeometryWithoutHooksWithUpdatedPoints"></param>
-        /// <param name="rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin"></param>
+        /// <param name="axis"></param>
         /// <param name="moveAround"></param>
         /// <param name="newCsNormalAngle"></param>
         private void CorrectPoints(
             Tekla.Structures.Model.RebarGeometry rebarGeometryWithoutHooks,
-            ref List<Point> rebarGeometryWithHooksPointsPointsWithNotUpdatedPoints,
-            out List<Point> rebarGeometryWithoutHooksPointsWithUpdatedPointsSecond,
+            ref List<Point> geometryWithHooksPoints,
+            out List<Point> geometryWithoutHooksPoints,
             out Tekla.Structures.Model.RebarGeometry rebarGeometryWithoutHooksWithUpdatedPoints,
-            out LineSegment rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin,
+            out LineSegment axis,
             out bool moveAround,
             out double newCsNormalAngle)
         {
             rebarGeometryWithoutHooksWithUpdatedPoints = null;
-            rebarGeometryWithoutHooksPointsWithUpdatedPointsSecond = null;
-            rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin = null;
+            geometryWithoutHooksPoints = null;
+            axis = null;
             moveAround = false;
             newCsNormalAngle = 0d;
 
@@ -683,15 +683,15 @@ namespace pelnovel
             bool endHooks = group.EndHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK;
             // Hooks at either end, or spirals with uneven spacings, keep their full polyline
             // because they cannot be described as one uniform circle segment.
-            bool isGroup = startHooks | endHooks;
-            if (group.StirrupType == CircleRebarGroup.CircleRebarGroupStirrupTypeEnum.STIRRUP_TYPE_SPIRAL && !isGroup)
+            bool keepPolyline = startHooks | endHooks;
+            if (group.StirrupType == CircleRebarGroup.CircleRebarGroupStirrupTypeEnum.STIRRUP_TYPE_SPIRAL && !keepPolyline)
             {
                 // if not all spacings are the same
                 List<double> spacings = group.Spacings.Cast<double>().ToList();
-                isGroup = spacings.Distinct().Count() > 1;
+                keepPolyline = spacings.Distinct().Count() > 1;
             }
 
-            if (isGroup)
+            if (keepPolyline)
             {
                 return;
             }
@@ -699,21 +699,21 @@ namespace pelnovel
             Point origin = new Point(0, 0, 0);
 
             rebarGeometryWithoutHooksWithUpdatedPoints = rebarGeometryWithoutHooks;
-            rebarGeometryWithoutHooksPointsWithUpdatedPointsSecond = Geo.ConvertPolygon(rebarGeometryWithoutHooksWithUpdatedPoints);
+            geometryWithoutHooksPoints = Geo.ConvertPolygon(rebarGeometryWithoutHooksWithUpdatedPoints);
 
             // Both geometry arguments are the no-hook one, so the rebuilt geometry carries no hook
             // shape.
             this.Geometry = new RebarGeometry(this.Parent, rebarGeometryWithoutHooksWithUpdatedPoints, rebarGeometryWithoutHooksWithUpdatedPoints);
 
-            Tuple<Point, Vector, Vector, double> results = GetCircleAxis(rebarGeometryWithoutHooksPointsWithUpdatedPointsSecond);
+            Tuple<Point, Vector, Vector, double> results = GetCircleAxis(geometryWithoutHooksPoints);
             Vector normal = results.Item3;
-            rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin = new LineSegment(results.Item1, results.Item1 + results.Item2 * results.Item4);
+            axis = new LineSegment(results.Item1, results.Item1 + results.Item2 * results.Item4);
 
             // fix coordinate system origin so that it starts closer to the origin
-            if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(origin, rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin.Point2), Geo.GetDistanceBeetveenTwoPoints3D(origin, rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin.Point1)))
+            if (Compare.LT(Geo.GetDistanceBeetveenTwoPoints3D(origin, axis.Point2), Geo.GetDistanceBeetveenTwoPoints3D(origin, axis.Point1)))
             {
-                results = new Tuple<Point, Vector, Vector, double>(rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin.Point2, results.Item2 * -1, results.Item3, results.Item4);
-                rebarGeometryWithoutHooksPointsWithUpdatedPointsSecondOrigin = new LineSegment(results.Item1, results.Item1 + results.Item2 * results.Item4);
+                results = new Tuple<Point, Vector, Vector, double>(axis.Point2, results.Item2 * -1, results.Item3, results.Item4);
+                axis = new LineSegment(results.Item1, results.Item1 + results.Item2 * results.Item4);
             }
 
             // angle of axis from horizontal plane
@@ -763,7 +763,7 @@ namespace pelnovel
 
             // The caller's point list now holds only these two points, so every following step
             // sees a single straight segment.
-            rebarGeometryWithHooksPointsPointsWithNotUpdatedPoints = new List<Point>() { r, r2 };
+            geometryWithHooksPoints = new List<Point>() { r, r2 };
 
             if (this.summaryType != SummaryType.RealTeklaLength)
             {
