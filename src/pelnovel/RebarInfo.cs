@@ -176,7 +176,7 @@ namespace pelnovel
         /// </summary>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        private static IList<double> GetBendingDiameters(RebarGeometry geometry)
+        private static IList<double> GetBentLengths(RebarGeometry geometry)
         {
             // Each segment gets its straight length plus a correction at each bent end.
             // BendingRadiuses must hold at least points - 2 entries: index i - 2 is the bend
@@ -191,7 +191,7 @@ namespace pelnovel
                 double subLen = lenCentral;
 
                 // v1 is still null on the first segment, which has no bend at its start.
-                if ((Point)v1 != null)
+                if (v1 != null)
                 {
                     double bend12 = v1.GetAngleBetween(centralLine);
                     subLen += CalculateRadiuses(geometry.Diameter, bend12, (double)geometry.BendingRadiuses[i - 2]);
@@ -896,7 +896,7 @@ namespace pelnovel
 
                     double lengthValue = Tekla.Structures.Geometry3d.Distance.PointToPoint(p1, p2);
 
-                    double anglenolast = Geo.GetDistanceBeetveenTwoPoints2D(p1, p2);
+                    double distanceXY = Geo.GetDistanceBeetveenTwoPoints2D(p1, p2);
                     // Segments with a bending radius keep full precision for later corrections.
                     // The rest are rounded to RoundDigits.
                     if (this.Geometry.BendingRadiuses != null && this.Geometry.BendingRadiuses.Count > index - 1)
@@ -916,9 +916,9 @@ namespace pelnovel
                         this.IndexOfLongestSegment3D = index;
                     }
 
-                    if (Compare.GT(anglenolast, distanceXYMaxValue))
+                    if (Compare.GT(distanceXY, distanceXYMaxValue))
                     {
-                        distanceXYMaxValue = anglenolast;
+                        distanceXYMaxValue = distanceXY;
                         this.IndexOfLongestSegment2D = index;
                     }
                 }
@@ -940,8 +940,8 @@ namespace pelnovel
         {
             // Bent lengths minus straight lengths between offset points give a per-segment
             // correction. Both lists must hold at least Count entries.
-            List<double> lengthsNoHooks = (List<double>)RebarInfo.GetBendingDiameters(rebarGeometryNoHooks);
-            List<double> mandrelDiameters = new List<double>();
+            List<double> lengthsNoHooks = (List<double>)RebarInfo.GetBentLengths(rebarGeometryNoHooks);
+            List<double> straightLengths = new List<double>();
 
             List<Point> geometryPoints = rebarGeometryNoHooks.Shape.Points.Cast<Point>().ToList();
             SetPlane setPlane = new SetPlane(new Model());
@@ -955,11 +955,11 @@ namespace pelnovel
                 Vector vecDiameter = new Vector(secondPoint - firstPoint);
                 vecDiameter.Normalize();
 
-                double angleValueX = ((this.BendingYAngles.Count > i) ? this.BendingYAngles[i] : this.BendingYAngles[0]);
-                double angleValueY = ((this.BendingYAngles.Count > i - 1) ? this.BendingYAngles[i - 1] : this.BendingYAngles[0]);
+                double endBendAngle = ((this.BendingYAngles.Count > i) ? this.BendingYAngles[i] : this.BendingYAngles[0]);
+                double startBendAngle = ((this.BendingYAngles.Count > i - 1) ? this.BendingYAngles[i - 1] : this.BendingYAngles[0]);
 
                 // end update
-                if (i + 1 < geometryPoints.Count && Compare.GT(Math.Abs(angleValueX), 90))
+                if (i + 1 < geometryPoints.Count && Compare.GT(Math.Abs(endBendAngle), 90))
                 {
                     Point nextPointDiameter = new Point(geometryPoints[i + 1]);
                     double diameterCorner = (double)rebarGeometryNoHooks.BendingRadiuses[i - 1] + (rebarGeometryNoHooks.Diameter / 2d);
@@ -979,7 +979,7 @@ namespace pelnovel
                 // Bends between 0° and 90° move the end along the segment by half the diameter
                 // over tan of the angle between the leg and the bisector. Example: at a 90° bend
                 // that angle is 45°, so the shift is d / 2.
-                if (i + 1 < geometryPoints.Count && Compare.LT(Math.Abs(angleValueX), 90) && Compare.GT(Math.Abs(angleValueX), 0))
+                if (i + 1 < geometryPoints.Count && Compare.LT(Math.Abs(endBendAngle), 90) && Compare.GT(Math.Abs(endBendAngle), 0))
                 {
                     Point nextPointDiameter = new Point(geometryPoints[i + 1]);
                     Vector vecDiameter1 = new Vector(nextPointDiameter - secondPoint);
@@ -1001,7 +1001,7 @@ namespace pelnovel
                 }
 
                 // start update
-                if (i > 1 && Compare.GT(Math.Abs(angleValueY), 90))
+                if (i > 1 && Compare.GT(Math.Abs(startBendAngle), 90))
                 {
                     Point previousPointDiameter = new Point(geometryPoints[i - 2]);
                     double diameterCorner = (double)rebarGeometryNoHooks.BendingRadiuses[i - 2] + (rebarGeometryNoHooks.Diameter / 2d);
@@ -1019,7 +1019,7 @@ namespace pelnovel
                 }
 
                 // Mirror of the end update for the segment start.
-                if (i > 1 && Compare.LT(Math.Abs(angleValueY), 90) && Compare.GT(Math.Abs(angleValueY), 0))
+                if (i > 1 && Compare.LT(Math.Abs(startBendAngle), 90) && Compare.GT(Math.Abs(startBendAngle), 0))
                 {
                     Point previousPointDiameter = new Point(geometryPoints[i - 2]);
                     Vector vecDiameter1 = new Vector(previousPointDiameter - firstPoint);
@@ -1044,11 +1044,11 @@ namespace pelnovel
 
                 if (rebarGeometryNoHooks.BendingRadiuses != null && rebarGeometryNoHooks.BendingRadiuses.Count > i - 1)
                 {
-                    mandrelDiameters.Add(lengthValue);
+                    straightLengths.Add(lengthValue);
                 }
                 else
                 {
-                    mandrelDiameters.Add(Math.Round(lengthValue, RoundDigits));
+                    straightLengths.Add(Math.Round(lengthValue, RoundDigits));
                 }
             }
 
@@ -1058,7 +1058,7 @@ namespace pelnovel
             {
                 // This adds the length difference through Segment + double, which builds a new
                 // Segment with the same points.
-                this[i] += (lengthsNoHooks[i] - mandrelDiameters[i]);
+                this[i] += (lengthsNoHooks[i] - straightLengths[i]);
             }
         }
         /// <summary>
