@@ -1725,17 +1725,16 @@ namespace pelnovel
             /// Sums length of rebars.
             /// </summary>
             /// <param name="segment1"></param>
-            /// <param name="segment2"></param>
+            /// <param name="addedLength"></param>
             /// <returns></returns>
-            public static RebarInfo.Segment operator +(Segment segment1, double segment2)
+            public static RebarInfo.Segment operator +(Segment segment1, double addedLength)
             {
-                bool lengthSegment1Status = segment1 == null;
-                if (lengthSegment1Status)
+                if (segment1 == null)
                 {
                     throw new ArgumentNullException();
                 }
 
-                return new Segment(segment1.Length + segment2, segment1.ToArray());
+                return new Segment(segment1.Length + addedLength, segment1.ToArray());
             }
             /// <summary>
             /// Check if current length is lower by other length.
@@ -1816,19 +1815,19 @@ namespace pelnovel
                     return null;
                 }
 
-                int findPointBySegments = 0;
+                int longestPartIndex = 0;
                 double maxDistance = 0;
                 for (int index = 0; index < Count - 1; index++)
                 {
                     double distance = Geo.GetDistanceBeetveenTwoPoints3D(this[index], this[index + 1]);
                     if (Compare.GT(distance, maxDistance))
                     {
-                        findPointBySegments = index;
+                        longestPartIndex = index;
                         maxDistance = distance;
                     }
                 }
 
-                return isFirst ? this[findPointBySegments] : this[findPointBySegments + 1];
+                return isFirst ? this[longestPartIndex] : this[longestPartIndex + 1];
             }
             #endregion
             #region Variables
