@@ -721,19 +721,19 @@ namespace pelnovel
             {
                 Point v = new Point(results.Item2);
 
-                Point plane = new Point(results.Item2);
-                plane.Z = 0;
+                Point flatDirection = new Point(results.Item2);
+                flatDirection.Z = 0;
 
-                if (Geo.CompareTwoPoints3D(plane, origin))
+                if (Geo.CompareTwoPoints3D(flatDirection, origin))
                 {
                     newCsNormalAngle = 90;
                 }
                 else
                 {
-                    newCsNormalAngle = Geo.GetAngle3D(origin, v, plane) * Constants.RAD_TO_DEG;
+                    newCsNormalAngle = Geo.GetAngle3D(origin, v, flatDirection) * Constants.RAD_TO_DEG;
                 }
 
-                if (Compare.LT(plane.Z, v.Z))
+                if (Compare.LT(flatDirection.Z, v.Z))
                 {
                     newCsNormalAngle = newCsNormalAngle * -1;
                 }
