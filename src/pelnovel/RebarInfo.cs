@@ -793,10 +793,10 @@ namespace pelnovel
             Matrix rot = MatrixFactory.Rotate(-(rotationZ * Constants.DEG_TO_RAD), new Vector(0, 0, 1000));
             Point vector = rot.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));
             Point vector1 = rot.Transform(new Point(0, 0, 0) + new Vector(1000, 0, 0));
-            Vector rotationVector = new Vector(vector - new Point(0, 0, 0));
-            Vector rotationVector1 = new Vector(vector1 - new Point(0, 0, 0));
+            Vector axisY = new Vector(vector - new Point(0, 0, 0));
+            Vector axisX = new Vector(vector1 - new Point(0, 0, 0));
 
-            setPlane.Begin(new CoordinateSystem(points[0], rotationVector1, rotationVector));
+            setPlane.Begin(new CoordinateSystem(points[0], axisX, axisY));
 
             double bendingYAngleValue = 0;
             double rotationXAngleValue = 0;
@@ -816,16 +816,16 @@ namespace pelnovel
                 rot = MatrixFactory.Rotate(-(this.RotationXAngles[index - 1] * Constants.DEG_TO_RAD), new Vector(1000, 0, 0));
 
                 vector = rot.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));
-                rotationVector = new Vector(vector - new Point(0, 0, 0));
+                axisY = new Vector(vector - new Point(0, 0, 0));
 
-                setPlane.Begin(new CoordinateSystem(point, new Vector(1000, 0, 0), rotationVector));
+                setPlane.Begin(new CoordinateSystem(point, new Vector(1000, 0, 0), axisY));
 
                 rot = MatrixFactory.Rotate((this.BendingYAngles[index - 1] * Constants.DEG_TO_RAD), new Vector(0, 1000, 0));
 
                 vector1 = rot.Transform(new Point(0, 0, 0) + new Vector(1000, 0, 0));
-                rotationVector1 = new Vector(vector1 - new Point(0, 0, 0));
+                axisX = new Vector(vector1 - new Point(0, 0, 0));
 
-                setPlane.Begin(new CoordinateSystem(point, rotationVector1, new Vector(0, 1000, 0)));
+                setPlane.Begin(new CoordinateSystem(point, axisX, new Vector(0, 1000, 0)));
 
                 RebarInfo.GetTwoAngles(new LineSegment(point, pointOther), ref rotationXAngleValue, ref bendingYAngleValue);
                 this.BendingYAngles.Add(bendingYAngleValue);
