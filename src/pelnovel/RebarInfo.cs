@@ -1203,12 +1203,12 @@ namespace pelnovel
         /// <returns></returns>
         private Point GetCorrectedStartHookShape(List<Point> points, Tuple<bool, bool> startEndHooks)
         {
-            Point cornerFixControll = null;
+            Point hookArcPoint = null;
             // Needs a start hook and at least two segments. Hook shape handling reads points 0 to
             // 3, so the shape needs four points.
             if (!(startEndHooks.Item1 && this.Count > 1))
             {
-                return cornerFixControll;
+                return hookArcPoint;
             }
 
             SetPlane setPlane = new SetPlane(new Model());
@@ -1294,12 +1294,12 @@ namespace pelnovel
 
                 // The hook's point on the arc, returned so the middle segment can be measured from
                 // it.
-                cornerFixControll = new Point(GetBentPointsHook(lastBufferPoint, cornerFix.Point1, firstHookPoint, this.Geometry, 0));
+                hookArcPoint = new Point(GetBentPointsHook(lastBufferPoint, cornerFix.Point1, firstHookPoint, this.Geometry, 0));
             }
 
-            if (cornerFixControll != null)
+            if (hookArcPoint != null)
             {
-                setPlane.Add(new Point[] { cornerFixControll });
+                setPlane.Add(new Point[] { hookArcPoint });
             }
 
             setPlane.End();
@@ -1319,7 +1319,7 @@ namespace pelnovel
             this.BendingYAngles.RemoveAt(1);
             this.RotationXAngles.RemoveAt(1);
 
-            return cornerFixControll;
+            return hookArcPoint;
         }
         /// <summary>
         /// Adds hook for end if end needed.
@@ -1329,10 +1329,10 @@ namespace pelnovel
         /// <returns></returns>
         private Point GetCorrectedEndHookShape(List<Point> points, Tuple<bool, bool> startEndHooks)
         {
-            Point cornerFixControll = null;
+            Point hookArcPoint = null;
             if (!(startEndHooks.Item2 && this.Count > 1))
             {
-                return cornerFixControll;
+                return hookArcPoint;
             }
 
             SetPlane setPlane = new SetPlane(new Model());
@@ -1412,12 +1412,12 @@ namespace pelnovel
                     this[this.Count - 2] = new Segment(Geo.GetDistanceBeetveenTwoPoints3D(lastBufferPoint, cornerFix.Point1), hookPoints.ToArray());
                 }
 
-                cornerFixControll = new Point(GetBentPointsHook(lastBufferPoint, cornerFix.Point1, firstHookPoint, this.Geometry, this.Geometry.BendingRadiuses.Count - 1));
+                hookArcPoint = new Point(GetBentPointsHook(lastBufferPoint, cornerFix.Point1, firstHookPoint, this.Geometry, this.Geometry.BendingRadiuses.Count - 1));
             }
 
-            if (cornerFixControll != null)
+            if (hookArcPoint != null)
             {
-                setPlane.Add(new Point[] { cornerFixControll });
+                setPlane.Add(new Point[] { hookArcPoint });
             }
 
             setPlane.End();
@@ -1437,7 +1437,7 @@ namespace pelnovel
             this.BendingYAngles.RemoveAt(this.BendingYAngles.Count - 2);
             this.RotationXAngles.RemoveAt(this.RotationXAngles.Count - 2);
 
-            return cornerFixControll;
+            return hookArcPoint;
         }
         /// <summary>
         /// Reverses segments, angles and geometry.
