@@ -138,7 +138,7 @@ namespace GarraVio
 
         /// <summary>
         /// Stores the catalog choice in the number box: the number when it is positive, otherwise
-        /// the name. ResolveComponentMessage relies on this same split when it reads the box back.
+        /// the name. GetAttributeFilePrefix relies on this same split when it reads the box back.
         /// </summary>
         private void WriteCatalogSelection(ComponentCatalog catalog, Control control)
 
@@ -159,7 +159,7 @@ namespace GarraVio
         /// unparsable text) matches by Name. If nothing matches, componentType stays at its default
         /// value and the prefix is whatever the branches below give for that value, usually empty.
         /// </summary>
-        private string ResolveComponentMessage(TextBox textBox)
+        private string GetAttributeFilePrefix(TextBox textBox)
         {
 
             string prefix = string.Empty;
@@ -249,11 +249,11 @@ namespace GarraVio
         {
             WriteCatalogSelection(Connection3Catalog, Connection3Number);
 
-            string temp = ResolveComponentMessage(Connection3Number);
+            string prefix = GetAttributeFilePrefix(Connection3Number);
 
             // The pattern is prefix plus the box text, e.g. a prefix "j" and number "62" give the
             // mask "j62", which matches only file names equal to it.
-            FillComboFromFiles(Connection3Combo, temp + Connection3Number.Text, string.Empty);
+            FillComboFromFiles(Connection3Combo, prefix + Connection3Number.Text, string.Empty);
             SetAttributeValue(Connection3Attribute, Connection3Combo.Text);
         }
 
@@ -271,8 +271,8 @@ namespace GarraVio
         private void OnCatalogChanged2(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection2Catalog, Connection2Number);
-            string temp = ResolveComponentMessage(Connection2Number);
-            FillComboFromFiles(Connection2Combo, temp + Connection2Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection2Number);
+            FillComboFromFiles(Connection2Combo, prefix + Connection2Number.Text, string.Empty);
             SetAttributeValue(Connection2Attribute, Connection2Combo.Text);
         }
 
@@ -290,8 +290,8 @@ namespace GarraVio
         private void OnCatalogChanged1(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection1Catalog, Connection1Number);
-            string temp = ResolveComponentMessage(Connection1Number);
-            FillComboFromFiles(Connection1Combo, temp + Connection1Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection1Number);
+            FillComboFromFiles(Connection1Combo, prefix + Connection1Number.Text, string.Empty);
             SetAttributeValue(Connection1Attribute, Connection1Combo.Text);
         }
 
@@ -309,8 +309,8 @@ namespace GarraVio
         private void OnCatalogChanged6(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection6Catalog, Connection6Number);
-            string temp = ResolveComponentMessage(Connection6Number);
-            FillComboFromFiles(Connection6Combo, temp + Connection6Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection6Number);
+            FillComboFromFiles(Connection6Combo, prefix + Connection6Number.Text, string.Empty);
             SetAttributeValue(Connection6Attribute, Connection6Combo.Text);
         }
 
@@ -328,8 +328,8 @@ namespace GarraVio
         private void OnCatalogChanged5(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection5Catalog, Connection5Number);
-            string temp = ResolveComponentMessage(Connection5Number);
-            FillComboFromFiles(Connection5Combo, temp + Connection5Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection5Number);
+            FillComboFromFiles(Connection5Combo, prefix + Connection5Number.Text, string.Empty);
             SetAttributeValue(Connection5Attribute, Connection5Combo.Text);
         }
 
@@ -347,8 +347,8 @@ namespace GarraVio
         private void OnCatalogChanged4(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection4Catalog, Connection4Number);
-            string temp = ResolveComponentMessage(Connection4Number);
-            FillComboFromFiles(Connection4Combo, temp + Connection4Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection4Number);
+            FillComboFromFiles(Connection4Combo, prefix + Connection4Number.Text, string.Empty);
             SetAttributeValue(Connection4Attribute, Connection4Combo.Text);
         }
 
@@ -366,8 +366,8 @@ namespace GarraVio
         private void OnCatalogChanged8(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection8Catalog, Connection8Number);
-            string temp = ResolveComponentMessage(Connection8Number);
-            FillComboFromFiles(Connection8Combo, temp + Connection8Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection8Number);
+            FillComboFromFiles(Connection8Combo, prefix + Connection8Number.Text, string.Empty);
             SetAttributeValue(Connection8Attribute, Connection8Combo.Text);
         }
 
@@ -385,8 +385,8 @@ namespace GarraVio
         private void OnCatalogChanged9(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection9Catalog, Connection9Number);
-            string temp = ResolveComponentMessage(Connection9Number);
-            FillComboFromFiles(Connection9Combo, temp + Connection9Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection9Number);
+            FillComboFromFiles(Connection9Combo, prefix + Connection9Number.Text, string.Empty);
             SetAttributeValue(Connection9Attribute, Connection9Combo.Text);
         }
 
@@ -404,8 +404,8 @@ namespace GarraVio
         private void OnCatalogChanged7(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection7Catalog, Connection7Number);
-            string temp = ResolveComponentMessage(Connection7Number);
-            FillComboFromFiles(Connection7Combo, temp + Connection7Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection7Number);
+            FillComboFromFiles(Connection7Combo, prefix + Connection7Number.Text, string.Empty);
             SetAttributeValue(Connection7Attribute, Connection7Combo.Text);
         }
 
@@ -423,8 +423,8 @@ namespace GarraVio
         private void OnCatalogChanged10(object sender, EventArgs e)
         {
             WriteCatalogSelection(Connection10Catalog, Connection10Number);
-            string temp = ResolveComponentMessage(Connection10Number);
-            FillComboFromFiles(Connection10Combo, temp + Connection10Number.Text, string.Empty);
+            string prefix = GetAttributeFilePrefix(Connection10Number);
+            FillComboFromFiles(Connection10Combo, prefix + Connection10Number.Text, string.Empty);
             SetAttributeValue(Connection10Attribute, Connection10Combo.Text);
         }
 
@@ -540,7 +540,7 @@ namespace GarraVio
         /// </summary>
         private void LoadDefaultConnection3(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection3Number);
+            string prefix = GetAttributeFilePrefix(Connection3Number);
 
             // A stored empty string falls back to automatic selection in FillComboFromFiles.
             FillComboFromFiles(Connection3Combo, prefix + Connection3Number.Text, GetAttributeValue<string>(StringLookup.ata(30962)));
@@ -548,63 +548,63 @@ namespace GarraVio
 
         private void LoadDefaultConnection2(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection2Number);
+            string prefix = GetAttributeFilePrefix(Connection2Number);
 
             FillComboFromFiles(Connection2Combo, prefix + Connection2Number.Text, GetAttributeValue<string>(StringLookup.ata(30953)));
         }
 
         private void LoadDefaultConnection1(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection1Number);
+            string prefix = GetAttributeFilePrefix(Connection1Number);
 
             FillComboFromFiles(Connection1Combo, prefix + Connection1Number.Text, GetAttributeValue<string>(StringLookup.ata(30948)));
         }
 
         private void LoadDefaultConnection6(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection6Number);
+            string prefix = GetAttributeFilePrefix(Connection6Number);
 
             FillComboFromFiles(Connection6Combo, prefix + Connection6Number.Text, GetAttributeValue<string>(StringLookup.ata(30931)));
         }
 
         private void LoadDefaultConnection5(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection5Number);
+            string prefix = GetAttributeFilePrefix(Connection5Number);
 
             FillComboFromFiles(Connection5Combo, prefix + Connection5Number.Text, GetAttributeValue<string>(StringLookup.ata(30926)));
         }
 
         private void LoadDefaultConnection4(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection4Number);
+            string prefix = GetAttributeFilePrefix(Connection4Number);
 
             FillComboFromFiles(Connection4Combo, prefix + Connection4Number.Text, GetAttributeValue<string>(StringLookup.ata(30917)));
         }
 
         private void LoadDefaultConnection8(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection8Number);
+            string prefix = GetAttributeFilePrefix(Connection8Number);
 
             FillComboFromFiles(Connection8Combo, prefix + Connection8Number.Text, GetAttributeValue<string>(StringLookup.ata(30896)));
         }
 
         private void LoadDefaultConnection9(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection9Number);
+            string prefix = GetAttributeFilePrefix(Connection9Number);
 
             FillComboFromFiles(Connection9Combo, prefix + Connection9Number.Text, GetAttributeValue<string>(StringLookup.ata(30895)));
         }
 
         private void LoadDefaultConnection7(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection7Number);
+            string prefix = GetAttributeFilePrefix(Connection7Number);
 
             FillComboFromFiles(Connection7Combo, prefix + Connection7Number.Text, GetAttributeValue<string>(StringLookup.ata(30874)));
         }
 
         private void LoadDefaultConnection10(object sender, EventArgs e)
         {
-            string prefix = ResolveComponentMessage(Connection10Number);
+            string prefix = GetAttributeFilePrefix(Connection10Number);
 
             FillComboFromFiles(Connection10Combo, prefix + Connection10Number.Text, GetAttributeValue<string>(StringLookup.ata(30865)));
         }
