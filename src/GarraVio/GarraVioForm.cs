@@ -572,8 +572,8 @@ namespace GarraVio
         private void OnAnchorSelectionChanged(object sender, EventArgs e)
         {
             // The flag is true only when the first item is selected.
-            bool checkbox_checked = boltGradeCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = boltGradeCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 shearCountTextBox.Enabled = false;
                 shearEnableCheckBox.Enabled = false;
@@ -591,8 +591,8 @@ namespace GarraVio
         /// </summary>
         private void OnShearSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = boltSizeCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = boltSizeCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 shearOffsetTextBox.Enabled = false;
                 shearOptionCheckBox.Enabled = false;
@@ -610,8 +610,8 @@ namespace GarraVio
         /// </summary>
         private void OnBoltSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = boltTypeCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = boltTypeCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 shearSpacingTextBox.Enabled = false;
                 shearEnabledCheckBox.Enabled = false;
@@ -629,8 +629,8 @@ namespace GarraVio
         /// </summary>
         private void OnFinishSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = finishMaterialCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = finishMaterialCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 finishCountTextBox.Enabled = false;
                 finishSpacingCheckBox.Enabled = false;
@@ -648,8 +648,8 @@ namespace GarraVio
         /// </summary>
         private void OnFinishOffsetSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = finishBoltCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = finishBoltCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 finishOffsetTextBox.Enabled = false;
                 finishOffsetCheckBox.Enabled = false;
@@ -667,8 +667,8 @@ namespace GarraVio
         /// </summary>
         private void OnFinishCountSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = finishWasherCombo.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = finishWasherCombo.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 finishSpacingTextBox.Enabled = false;
                 finishCountCheckBox.Enabled = false;
@@ -686,8 +686,8 @@ namespace GarraVio
         /// </summary>
         private void OnFinishPatternSelectionChanged(object sender, EventArgs e)
         {
-            bool checkbox_checked = finishTypeCombo5.SelectedIndex == 0;
-            if (checkbox_checked)
+            bool firstItemSelected = finishTypeCombo5.SelectedIndex == 0;
+            if (firstItemSelected)
             {
                 finishTextO.Enabled = false;
                 finishCheckBox35.Enabled = false;
