@@ -438,8 +438,8 @@ namespace GarraVio
 
             // These helpers are built with the form and its controls. The form keeps no reference
             // to them.
-            pelnovel.UIPosition uPos = new pelnovel.UIPosition(this, true);
-            pelnovel.UIHelp uHelp = new pelnovel.UIHelp(this, helpProvider, saveLoadControl, Constants.PathFull);
+            new pelnovel.UIPosition(this, true);
+            new pelnovel.UIHelp(this, helpProvider, saveLoadControl, Constants.PathFull);
 
             csLocalization = new pelnovel.CSLocalization(Constants.LocalizationTable);
             // Localization goes through the control tree built by InitializeComponent, so it has
@@ -472,8 +472,7 @@ namespace GarraVio
 		{
             // The ignore list starts empty and is filled with the controls passed in the params
             // array.
-            List<Control> controlze = new List<Control>();
-            List<Control> ignorelist = controlze;
+            List<Control> ignorelist = new List<Control>();
             ignorelist.AddRange(ignore);
             foreach (Control control in controls)
             {
