@@ -2016,13 +2016,13 @@ namespace GarraVio
             this.okApplyModifyButtons.OnOffClicked += this.OnToggleSelectionClick;
             this.okApplyModifyButtons.CancelClicked += this.OnCloseClick;
             this.wallTypeCombo.SelectedIndexChanged += this.OnWallTypeChanged;
-            this.boltGradeCombo.SelectedIndexChanged += this.OnAnchorSelectionChanged;
+            this.boltGradeCombo.SelectedIndexChanged += this.OnBoltGradeChanged;
             this.boltSizeCombo.SelectedIndexChanged += this.OnShearSelectionChanged;
             this.boltTypeCombo.SelectedIndexChanged += this.OnBoltSelectionChanged;
             this.finishMaterialCombo.SelectedIndexChanged += this.OnFinishSelectionChanged;
             this.finishBoltCombo.SelectedIndexChanged += this.OnFinishOffsetSelectionChanged;
             this.finishWasherCombo.SelectedIndexChanged += this.OnFinishCountSelectionChanged;
-            this.finishTypeCombo5.SelectedIndexChanged += this.OnFinishPatternSelectionChanged;
+            this.finishTypeCombo5.SelectedIndexChanged += this.OnFinishType5Changed;
             this.TypeSelectorA.SelectedIndexChanged += this.ToggleTypeValueA;
             this.TypeSelectorB.SelectedIndexChanged += this.ToggleTypeValueB;
             this.TypeSelectorC.SelectedIndexChanged += this.ToggleOptionGroupC;

@@ -568,7 +568,7 @@ namespace GarraVio
         /// When boltGradeCombo is at index 0, shearCountTextBox and shearEnableCheckBox are
         /// disabled. Any other index, including -1 when nothing is selected, enables them.
         /// </summary>
-        private void OnAnchorSelectionChanged(object sender, EventArgs e)
+        private void OnBoltGradeChanged(object sender, EventArgs e)
         {
             // The flag is true only when the first item is selected.
             bool firstItemSelected = boltGradeCombo.SelectedIndex == 0;
@@ -683,7 +683,7 @@ namespace GarraVio
         /// When finishTypeCombo5 is at index 0, finishTextO and finishCheckBox35 are disabled. Any
         /// other index, including -1, enables them.
         /// </summary>
-        private void OnFinishPatternSelectionChanged(object sender, EventArgs e)
+        private void OnFinishType5Changed(object sender, EventArgs e)
         {
             bool firstItemSelected = finishTypeCombo5.SelectedIndex == 0;
             if (firstItemSelected)
