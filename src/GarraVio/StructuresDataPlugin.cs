@@ -163,10 +163,10 @@ namespace GarraVio
         /// through it. Input starts out valid here, and SetInputObjects can only clear the flag,
         /// never set it again.
         /// </summary>
-        public StructuresDataPlugin(GarraVio parrentPlugin, StructuresData data)
+        public StructuresDataPlugin(GarraVio plugin, StructuresData data)
         {
             isInputValid = true;
-            parentPlugin = parrentPlugin;
+            parentPlugin = plugin;
             // Each instance opens its own Model handle, which SetInputObjects uses to look up the
             // picked parts.
             model = new Model();
