@@ -538,7 +538,7 @@ namespace GarraVio
         /// Rebuilds the file list for sub-connection 3 but keeps the stored attribute value as the
         /// combo text instead of choosing a default.
         /// </summary>
-        private void LoadDefaultConnection3(object sender, EventArgs e)
+        private void LoadConnection3Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection3Number);
 
@@ -546,63 +546,63 @@ namespace GarraVio
             FillComboFromFiles(Connection3Combo, prefix + Connection3Number.Text, GetAttributeValue<string>(StringLookup.ata(30962)));
         }
 
-        private void LoadDefaultConnection2(object sender, EventArgs e)
+        private void LoadConnection2Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection2Number);
 
             FillComboFromFiles(Connection2Combo, prefix + Connection2Number.Text, GetAttributeValue<string>(StringLookup.ata(30953)));
         }
 
-        private void LoadDefaultConnection1(object sender, EventArgs e)
+        private void LoadConnection1Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection1Number);
 
             FillComboFromFiles(Connection1Combo, prefix + Connection1Number.Text, GetAttributeValue<string>(StringLookup.ata(30948)));
         }
 
-        private void LoadDefaultConnection6(object sender, EventArgs e)
+        private void LoadConnection6Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection6Number);
 
             FillComboFromFiles(Connection6Combo, prefix + Connection6Number.Text, GetAttributeValue<string>(StringLookup.ata(30931)));
         }
 
-        private void LoadDefaultConnection5(object sender, EventArgs e)
+        private void LoadConnection5Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection5Number);
 
             FillComboFromFiles(Connection5Combo, prefix + Connection5Number.Text, GetAttributeValue<string>(StringLookup.ata(30926)));
         }
 
-        private void LoadDefaultConnection4(object sender, EventArgs e)
+        private void LoadConnection4Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection4Number);
 
             FillComboFromFiles(Connection4Combo, prefix + Connection4Number.Text, GetAttributeValue<string>(StringLookup.ata(30917)));
         }
 
-        private void LoadDefaultConnection8(object sender, EventArgs e)
+        private void LoadConnection8Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection8Number);
 
             FillComboFromFiles(Connection8Combo, prefix + Connection8Number.Text, GetAttributeValue<string>(StringLookup.ata(30896)));
         }
 
-        private void LoadDefaultConnection9(object sender, EventArgs e)
+        private void LoadConnection9Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection9Number);
 
             FillComboFromFiles(Connection9Combo, prefix + Connection9Number.Text, GetAttributeValue<string>(StringLookup.ata(30895)));
         }
 
-        private void LoadDefaultConnection7(object sender, EventArgs e)
+        private void LoadConnection7Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection7Number);
 
             FillComboFromFiles(Connection7Combo, prefix + Connection7Number.Text, GetAttributeValue<string>(StringLookup.ata(30874)));
         }
 
-        private void LoadDefaultConnection10(object sender, EventArgs e)
+        private void LoadConnection10Attribute(object sender, EventArgs e)
         {
             string prefix = GetAttributeFilePrefix(Connection10Number);
 

@@ -2058,16 +2058,16 @@ namespace GarraVio
             this.Connection10Catalog.SelectionDone += this.OnCatalogChanged10;
             this.Connection10Number.TextChanged += this.ApplyNumberToCatalog10;
             this.Connection10Combo.TextChanged += this.SaveConnection10Attribute;
-            this.AttributesLoaded += this.LoadDefaultConnection1;
-            this.AttributesLoaded += this.LoadDefaultConnection2;
-            this.AttributesLoaded += this.LoadDefaultConnection3;
-            this.AttributesLoaded += this.LoadDefaultConnection4;
-            this.AttributesLoaded += this.LoadDefaultConnection5;
-            this.AttributesLoaded += this.LoadDefaultConnection6;
-            this.AttributesLoaded += this.LoadDefaultConnection7;
-            this.AttributesLoaded += this.LoadDefaultConnection8;
-            this.AttributesLoaded += this.LoadDefaultConnection9;
-            this.AttributesLoaded += this.LoadDefaultConnection10;
+            this.AttributesLoaded += this.LoadConnection1Attribute;
+            this.AttributesLoaded += this.LoadConnection2Attribute;
+            this.AttributesLoaded += this.LoadConnection3Attribute;
+            this.AttributesLoaded += this.LoadConnection4Attribute;
+            this.AttributesLoaded += this.LoadConnection5Attribute;
+            this.AttributesLoaded += this.LoadConnection6Attribute;
+            this.AttributesLoaded += this.LoadConnection7Attribute;
+            this.AttributesLoaded += this.LoadConnection8Attribute;
+            this.AttributesLoaded += this.LoadConnection9Attribute;
+            this.AttributesLoaded += this.LoadConnection10Attribute;
             this.KeyPress += this.OnTabKeyPress;
             // GarraVioForm
             this.ClientSize = new Size(880, 440);
