@@ -587,51 +587,51 @@ namespace pelnovel
     }
 
     // Finds the value of the option in the lines and expands the %ID% references in it.
-    private string FindLine(string InputLine, string[] UsedIDS)
+    private string FindLine(string optionName, string[] lines)
     {
       // Only the first matching line is used; a later duplicate option is ignored.
-      string targerLine = (from s in UsedIDS
-                           where s.Trim().StartsWith(StringLookup.ata(19945) + InputLine)
+      string targetLine = (from s in lines
+                           where s.Trim().StartsWith(StringLookup.ata(19945) + optionName)
                            select s).FirstOrDefault<string>();
       string line;
       while (true)
       {
-        if (targerLine == default(string))
+        if (targetLine == default(string))
           break;
 
         try
         {
           // Get the value of the line
-          targerLine = targerLine.Substring(targerLine.IndexOf('=') + 1).Trim();
+          targetLine = targetLine.Substring(targetLine.IndexOf('=') + 1).Trim();
           // The %ID% began to interpret
-          int closeIdIndex = targerLine.IndexOf('%');
+          int openIdIndex = targetLine.IndexOf('%');
           // If '%' exists in the string...
-          while (closeIdIndex >= 0)
+          while (openIdIndex >= 0)
           {
-            // A lone "%" makes openIdIndex -1, so Substring throws and the whole value becomes
+            // A lone "%" makes closeIdIndex -1, so Substring throws and the whole value becomes
             // empty.
-            int openIdIndex = targerLine.IndexOf('%', closeIdIndex + 1);
+            int closeIdIndex = targetLine.IndexOf('%', openIdIndex + 1);
             // inner resource for the ID
-            string getLineID = FindLine(targerLine.Substring(closeIdIndex + 1, openIdIndex - closeIdIndex - 1), UsedIDS);
+            string idValue = FindLine(targetLine.Substring(openIdIndex + 1, closeIdIndex - openIdIndex - 1), lines);
             // replace %ID% with its value
-            targerLine = targerLine.Replace(targerLine.Substring(closeIdIndex, openIdIndex - closeIdIndex + 1), getLineID);
-            closeIdIndex = targerLine.IndexOf('%');
+            targetLine = targetLine.Replace(targetLine.Substring(openIdIndex, closeIdIndex - openIdIndex + 1), idValue);
+            openIdIndex = targetLine.IndexOf('%');
           }
         }
         catch (Exception ex)
         {
           // The line cannot be resolved
           ex.ToString();
-          targerLine = null;
+          targetLine = null;
         }
         break;
       }
 
       while (true)
       {
-        if (targerLine != default(string))
+        if (targetLine != default(string))
         {
-          line = targerLine;
+          line = targetLine;
           break;
         }
 
