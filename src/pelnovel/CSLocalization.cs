@@ -41,7 +41,7 @@ namespace pelnovel
     /// <summary>
     /// Localization files.
     /// </summary>
-    private FileInfo fileClientDict, fileDefaultDict;
+    private FileInfo fileDotNetDict, fileDefaultDict;
 
     /// <summary>
     /// Dialog language.
@@ -56,7 +56,7 @@ namespace pelnovel
     /// <summary>
     /// The file with the user-defined dictionary.
     /// </summary>
-    private FileInfo fileCsCommonDict;
+    private FileInfo fileUserDict;
 
     /// <summary>
     /// The language folder.
@@ -755,7 +755,7 @@ namespace pelnovel
       // because this exception is not too important
       try
       {
-        this.dictDotNet = new TranslationTable(this.fileClientDict);
+        this.dictDotNet = new TranslationTable(this.fileDotNetDict);
       }
       catch
       {
@@ -766,7 +766,7 @@ namespace pelnovel
       // because this exception is not too important
       try
       {
-        this.dictUser = new TranslationTable(this.fileCsCommonDict);
+        this.dictUser = new TranslationTable(this.fileUserDict);
       }
       catch
       {
@@ -825,30 +825,30 @@ namespace pelnovel
       string directoryPath = Path.GetDirectoryName(t.GetFrame(1).
           GetMethod().DeclaringType.Assembly.Location);
 
-      this.fileCsCommonDict = new FileInfo(Path.Combine(directoryPath, file));
+      this.fileUserDict = new FileInfo(Path.Combine(directoryPath, file));
 
       // The dictionaries beside the assembly
-      if (this.fileCsCommonDict.Exists
+      if (this.fileUserDict.Exists
           || (Directory.Exists(directoryPath) && string.IsNullOrWhiteSpace(file)))
       {
         this.fileDefaultDict = this.FindDictionaryFile(directoryPath, CSCommonFile);
-        this.fileClientDict = this.FindDictionaryFile(directoryPath, DotNetFile);
+        this.fileDotNetDict = this.FindDictionaryFile(directoryPath, DotNetFile);
         return;
       }
 
       // The dictionaries in the language folder
       if (Directory.Exists(this.languageFolder))
       {
-        this.fileCsCommonDict = this.FindDictionaryFile(this.languageFolder, file);
+        this.fileUserDict = this.FindDictionaryFile(this.languageFolder, file);
         this.fileDefaultDict = this.FindDictionaryFile(this.languageFolder, CSCommonFile);
-        this.fileClientDict = this.FindDictionaryFile(this.languageFolder, DotNetFile);
+        this.fileDotNetDict = this.FindDictionaryFile(this.languageFolder, DotNetFile);
         return;
       }
 
       // The dictionaries in the system folder
-      this.fileCsCommonDict = new FileInfo(Path.Combine(this.systemFolder, "messages", file));
+      this.fileUserDict = new FileInfo(Path.Combine(this.systemFolder, "messages", file));
       this.fileDefaultDict = new FileInfo(Path.Combine(this.systemFolder, "messages", CSCommonFile));
-      this.fileClientDict = new FileInfo(Path.Combine(this.systemFolder, "messages", DotNetFile));
+      this.fileDotNetDict = new FileInfo(Path.Combine(this.systemFolder, "messages", DotNetFile));
     }
 
     // The file in the folder; from the system folder - otherwise
