@@ -435,14 +435,14 @@ namespace pelnovel
       {
         // A failing folder search is ignored; LoadDictionaries then falls back to empty tables for
         // files it cannot read.
-        this.LocalizeByXML(file);
+        this.FindDictionaryFiles(file);
       }
       catch
       {
       }
 
       // Dictionaries and handlers are loaded after the file paths are known, because
-      // LoadDictionaries reads the FileInfo fields set by LocalizeByXML.
+      // LoadDictionaries reads the FileInfo fields set by FindDictionaryFiles.
       this.LoadDictionaries();
     }
 
@@ -660,7 +660,7 @@ namespace pelnovel
       return foundID;
     }
 
-    private void InitializeDictionaries()
+    private void InitializeLocalizationMethods()
     {
       // The types whose Text property is localized
       Type[] types = new Type[]
@@ -776,7 +776,7 @@ namespace pelnovel
       // Initialize the localization methods
       try
       {
-        this.InitializeDictionaries();
+        this.InitializeLocalizationMethods();
       }
       catch
       {
@@ -787,7 +787,7 @@ namespace pelnovel
     /// Finds the dictionary files for the given file
     /// </summary>
     /// <param name="file"> Text file of interest [execution] ASSEMBLY </param>
-    private void LocalizeByXML(string file)
+    private void FindDictionaryFiles(string file)
     {
       // Read the system and language folders from the advanced options
       string systemOption = "XS_SYSTEM";
@@ -820,7 +820,7 @@ namespace pelnovel
       // The folder of the calling assembly
       StackTrace t = new StackTrace();
 
-      // Frame 1 is the caller of LocalizeByXML, that is the constructor, so this resolves to the
+      // Frame 1 is the caller of FindDictionaryFiles, that is the constructor, so this resolves to the
       // assembly that declares that method.
       string directoryPath = Path.GetDirectoryName(t.GetFrame(1).
           GetMethod().DeclaringType.Assembly.Location);
