@@ -108,9 +108,9 @@ namespace pelnovel
             // must be called before Write or Read.
             if (Config != null)
             {
-                KeyValueConfigurationElement video = Config.AppSettings.Settings[name];
-                if (video != null)
-                    video.Value = value;
+                KeyValueConfigurationElement element = Config.AppSettings.Settings[name];
+                if (element != null)
+                    element.Value = value;
                 else
                     Config.AppSettings.Settings.Add(name, value);
             }
@@ -120,9 +120,9 @@ namespace pelnovel
         {
             if (Config != null)
             {
-                KeyValueConfigurationElement video = Config.AppSettings.Settings[name];
-                if (video != null)
-                    return video.Value;
+                KeyValueConfigurationElement element = Config.AppSettings.Settings[name];
+                if (element != null)
+                    return element.Value;
             }
             return defaultValue;
         }
