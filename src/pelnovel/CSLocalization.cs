@@ -188,18 +188,18 @@ namespace pelnovel
         if (control is ComboBox)
         {
           ComboBox c = (ComboBox)control;
-          for (int obj = 0; obj < c.Items.Count; obj++)
+          for (int i = 0; i < c.Items.Count; i++)
           {
             // The warning message is not shown in the following string
             // because this exception is not too important
             try
             {
-              if (c.Items[obj] is string)
+              if (c.Items[i] is string)
               {
-                text = localizer.GetYetLocalizedText(c.Items[obj].ToString());
+                text = localizer.GetYetLocalizedText(c.Items[i].ToString());
 
                 if (text != null)
-                  c.Items[obj] = text;
+                  c.Items[i] = text;
               }
             }
             catch
@@ -212,18 +212,18 @@ namespace pelnovel
           if (control is ListBox)
           {
             ListBox c = (ListBox)control;
-            for (int obj = 0; obj < c.Items.Count; obj++)
+            for (int i = 0; i < c.Items.Count; i++)
             {
               // The warning message is not shown in the following string
               // because this exception is not too important
               try
               {
-                if (c.Items[obj] is string)
+                if (c.Items[i] is string)
                 {
-                  text = localizer.GetYetLocalizedText(c.Items[obj].ToString());
+                  text = localizer.GetYetLocalizedText(c.Items[i].ToString());
 
                   if (text != null)
-                    c.Items[obj] = text;
+                    c.Items[i] = text;
                 }
               }
               catch
