@@ -646,18 +646,18 @@ namespace pelnovel
     /// Returns the localized text for texts with the localization mark
     /// when the language is not US; otherwise the text itself
     /// </summary>
-    /// <param name="InputLine"> The text to localize </param>
-    private string GetYetLocalizedText(string InputLine)
+    /// <param name="text"> The text to localize </param>
+    private string GetYetLocalizedText(string text)
     {
-      string foundID = InputLine;
+      string localizedText = text;
 
       // Only texts that start with "%" are looked up, and only for a language other than US (in
       // any letter case); every other text, null included, comes back unchanged.
-      if ((InputLine != null) && (InputLine.StartsWith("%")) && (this.language != null) &&
+      if ((text != null) && (text.StartsWith("%")) && (this.language != null) &&
           (!StringComparer.OrdinalIgnoreCase.Equals(this.language, "US")))
-        foundID = this.GetText(InputLine);
+        localizedText = this.GetText(text);
 
-      return foundID;
+      return localizedText;
     }
 
     private void InitializeLocalizationMethods()
