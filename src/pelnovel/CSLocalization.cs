@@ -166,11 +166,11 @@ namespace pelnovel
 
         try
         {
-          UIcontrols.ImageListComboBox c2 = (UIcontrols.ImageListComboBox)c;
-          text = localizer.GetYetLocalizedText(c2.ToolTipText);
+          UIcontrols.ImageListComboBox comboBox = (UIcontrols.ImageListComboBox)c;
+          text = localizer.GetYetLocalizedText(comboBox.ToolTipText);
 
           if (text != null)
-            c2.ToolTipText = text;
+            comboBox.ToolTipText = text;
         }
         // The exception is ignored
         catch (Exception)
@@ -335,10 +335,10 @@ namespace pelnovel
                 // because this exception is not too important
                 try
                 {
-                  string temp = localizer.GetYetLocalizedText(comboBox.Items[i] as string);
+                  string itemText = localizer.GetYetLocalizedText(comboBox.Items[i] as string);
 
-                  if (temp != null)
-                    comboBox.Items[i] = temp;
+                  if (itemText != null)
+                    comboBox.Items[i] = itemText;
                 }
                 // The exception is ignored
                 catch
@@ -509,14 +509,14 @@ namespace pelnovel
     /// <param name="textEnglish"> English text to be returned if no translation is found </param>
     public string GetText(string text, string textEnglish)
     {
-      string _s = GetText(text);
+      string localizedText = GetText(text);
 
       // This prefix marks the host's answer for a key it cannot translate, so the caller's English
       // text is returned instead of that message.
-      if (_s.StartsWith("Can't get translation for"))
-        _s = textEnglish;
+      if (localizedText.StartsWith("Can't get translation for"))
+        localizedText = textEnglish;
 
-      return _s;
+      return localizedText;
     }
 
     // Localize the control element, its menus and child controls
@@ -818,11 +818,11 @@ namespace pelnovel
       this.languageFolder = Path.Combine(this.languageFolder, "messages", Path.GetFileNameWithoutExtension(file));
 
       // The folder of the calling assembly
-      StackTrace t = new StackTrace();
+      StackTrace stackTrace = new StackTrace();
 
       // Frame 1 is the caller of FindDictionaryFiles, that is the constructor, so this resolves to the
       // assembly that declares that method.
-      string directoryPath = Path.GetDirectoryName(t.GetFrame(1).
+      string directoryPath = Path.GetDirectoryName(stackTrace.GetFrame(1).
           GetMethod().DeclaringType.Assembly.Location);
 
       this.fileUserDict = new FileInfo(Path.Combine(directoryPath, file));
