@@ -411,8 +411,7 @@ namespace pelnovel
     /// <summary>
     /// [CSLocalization constructor]
     /// </summary>
-    /// <param name="file"> Text file of interest [execution] ASSEMBLY WITH
-    /// the TEXTS TO BE LOCALIZED
+    /// <param name="file"> File name of the assembly's translation table
     /// </param>
     public CSLocalization(string file = "")
     {
@@ -452,7 +451,7 @@ namespace pelnovel
     /// <param name="text"> Text or key of the element to localize </param>
     public string GetText(string text)
     {
-      // The CONTROL to LOCALIZE
+      // The text returned; the lookups below replace it
       string s = text;
 
       do
@@ -786,7 +785,7 @@ namespace pelnovel
     /// <summary>
     /// Finds the dictionary files for the given file
     /// </summary>
-    /// <param name="file"> Text file of interest [execution] ASSEMBLY </param>
+    /// <param name="file"> File name of the assembly's translation table </param>
     private void FindDictionaryFiles(string file)
     {
       // Read the system and language folders from the advanced options
