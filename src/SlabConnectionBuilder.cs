@@ -449,68 +449,68 @@ internal class SlabConnectionBuilder
             (Calist[i] as Point).Y = 0.0;
         }
 
-        int dobleCounterTemp = 0;
-        double dblMaxLength = double.MinValue;
-        double _CdblLengthTemp = 0.0;
+        int bottomIndex = 0;
+        double maxX = double.MinValue;
+        double bottomZ = 0.0;
         // Finds the vertex with the largest X within 50 of the bottom Z. Ties on X keep the higher
         // Z.
         for (int i = 0; i < Calist.Count; i++)
         {
-            Point array_pnt_1 = Calist[i] as Point;
-            if (Compare.IN(array_pnt_1.Z, dslSolid.MinimumPoint.Z - 50, dslSolid.MinimumPoint.Z + 50) && Compare.GE(array_pnt_1.X, dblMaxLength))
+            Point vertex = Calist[i] as Point;
+            if (Compare.IN(vertex.Z, dslSolid.MinimumPoint.Z - 50, dslSolid.MinimumPoint.Z + 50) && Compare.GE(vertex.X, maxX))
             {
-                bool bool_3 = true;
-                if (Compare.EQ(array_pnt_1.X, dblMaxLength))
+                bool takeVertex = true;
+                if (Compare.EQ(vertex.X, maxX))
                 {
-                    if (Compare.LT(array_pnt_1.Z, _CdblLengthTemp)) bool_3 = false;
+                    if (Compare.LT(vertex.Z, bottomZ)) takeVertex = false;
                 }
-                if (bool_3)
+                if (takeVertex)
                 {
-                    dblMaxLength = array_pnt_1.X;
-                    _CdblLengthTemp = array_pnt_1.Z;
-                    dobleCounterTemp = i;
+                    maxX = vertex.X;
+                    bottomZ = vertex.Z;
+                    bottomIndex = i;
                 }
             }
         }
-        int dobleExtraSpaceTemp = 0;
-        dblMaxLength = double.MinValue;
-        double x_t7 = 0;
+        int topIndex = 0;
+        maxX = double.MinValue;
+        double topZ = 0;
         // Finds the vertex with the largest X within 50 of the top Z. Ties on X keep the lower Z.
         for (int i = 0; i < Calist.Count; i++)
         {
-            Point array_pnt_2 = Calist[i] as Point;
-            if (Compare.IN(array_pnt_2.Z, dslSolid.MaximumPoint.Z - 50, dslSolid.MaximumPoint.Z + 50) && Compare.GE(array_pnt_2.X, dblMaxLength))
+            Point vertex = Calist[i] as Point;
+            if (Compare.IN(vertex.Z, dslSolid.MaximumPoint.Z - 50, dslSolid.MaximumPoint.Z + 50) && Compare.GE(vertex.X, maxX))
             {
-                bool bool_4 = true;
-                if (Compare.EQ(array_pnt_2.X, dblMaxLength))
+                bool takeVertex = true;
+                if (Compare.EQ(vertex.X, maxX))
                 {
-                    if (Compare.GT(array_pnt_2.Z, x_t7)) bool_4 = false;
+                    if (Compare.GT(vertex.Z, topZ)) takeVertex = false;
                 }
-                if (bool_4)
+                if (takeVertex)
                 {
-                    dblMaxLength = array_pnt_2.X;
-                    x_t7 = array_pnt_2.Z;
-                    dobleExtraSpaceTemp = i;
+                    maxX = vertex.X;
+                    topZ = vertex.Z;
+                    topIndex = i;
                 }
             }
         }
 
         // The two vertices split the contour into two chains. dcsList runs forward between them.
         // dcssList wraps around the remaining part and is closed back to the start vertex.
-        if (dobleCounterTemp > dobleExtraSpaceTemp)
-            Swap<int>(ref dobleCounterTemp, ref dobleExtraSpaceTemp);
+        if (bottomIndex > topIndex)
+            Swap<int>(ref bottomIndex, ref topIndex);
 
         ArrayList dcsList = new ArrayList();
         ArrayList dcssList = new ArrayList();
-        for (int i = dobleCounterTemp; i <= dobleExtraSpaceTemp; i++)
+        for (int i = bottomIndex; i <= topIndex; i++)
         {
             dcsList.Add(Calist[i]);
         }
-        for (int i = dobleExtraSpaceTemp; i % Calist.Count != dobleCounterTemp; i++)
+        for (int i = topIndex; i % Calist.Count != bottomIndex; i++)
         {
             dcssList.Add(Calist[i % Calist.Count]);
         }
-        dcssList.Add(Calist[dobleCounterTemp]);
+        dcssList.Add(Calist[bottomIndex]);
 
         if (Calist.Count > 1)
         {
