@@ -374,8 +374,8 @@ internal class SlabConnectionBuilder
         // exception in between would leave the changed plane active.
         CoordinateSystem cplane = new CoordinateSystem();
         CoordinateSystem cCsSecond = aSecond.GetCoordinateSystem();
-        WorkPlaneHandler cTempTemp = CplCurrentModel.GetWorkPlaneHandler();
-        TransformationPlane cTempCurrentTemp = cTempTemp.GetCurrentTransformationPlane();
+        WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
+        TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
 
         Csepara.Select();
         Point intersectionPoint = Csepara.StartPoint;
@@ -403,7 +403,7 @@ internal class SlabConnectionBuilder
             cplane.AxisX.Y = cCsSecond.AxisX.Y;
             cplane.AxisX.Z = cCsSecond.AxisX.X;
         }
-        cTempTemp.SetCurrentTransformationPlane(new TransformationPlane(cplane));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cplane));
 
         aSecond.Select();
         Solid dslSolid = aSecond.GetSolid();
@@ -565,7 +565,7 @@ internal class SlabConnectionBuilder
             // DeleteHelperBeams, because later steps re-select it.
             CmlcCentralLine.Insert();
         }
-        cTempTemp.SetCurrentTransformationPlane(cTempCurrentTemp);
+        workPlaneHandler.SetCurrentTransformationPlane(savedPlane);
     }
 
     //-----------------------------------------------------------------------------
@@ -586,11 +586,11 @@ internal class SlabConnectionBuilder
         aSecond.GetReportProperty(StringLookup.ata(19050), ref dobleP9Y);
         aSecond.GetReportProperty(StringLookup.ata(19052), ref dobleP9Z);
 
-        WorkPlaneHandler cTempTemp = CplCurrentModel.GetWorkPlaneHandler();
-        TransformationPlane cTempCurrentTemp = cTempTemp.GetCurrentTransformationPlane();
+        WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
+        TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
         // An empty transformation plane means global coordinates, so Csepa is created in global
         // space.
-        cTempTemp.SetCurrentTransformationPlane(new TransformationPlane());
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane());
 
         Csepa = new Beam(new Point(dobleP9X, dobleP9Y, dobleP9Z), new Point(dobleP9X, dobleP9Y, dobleP9Z + 100));
         Csepa.Class = StringLookup.ata(18904);
@@ -598,12 +598,12 @@ internal class SlabConnectionBuilder
         Csepa.Insert();
         aFirst.Select();
         CoordinateSystem cCstlNullPointFirst = aFirst.GetCoordinateSystem();
-        cTempTemp.SetCurrentTransformationPlane(new TransformationPlane(cCstlNullPointFirst));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cCstlNullPointFirst));
         if (!IsPartFlipped(aSecond))
         {
             // For a non-flipped part the wall plane is mirrored in X, so the same geometry rules
             // apply on either side.
-            cTempTemp.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
+            workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
         }
         Point dcpointTemp = new Point();
         CalculateStart_EndOfCL(aFirst, aSecond, ref dcpointTemp);
@@ -612,7 +612,7 @@ internal class SlabConnectionBuilder
         Csepara.Profile.ProfileString = StringLookup.ata(18913);
         Csepara.Insert();
         // Restores the work plane that was active on entry.
-        cTempTemp.SetCurrentTransformationPlane(cTempCurrentTemp);
+        workPlaneHandler.SetCurrentTransformationPlane(savedPlane);
     }
 
     //-----------------------------------------------------------------------------
@@ -623,14 +623,14 @@ internal class SlabConnectionBuilder
     //-----------------------------------------------------------------------------
     public void SetupWorkPlane(Beam aFirst, Part aSecond)
     {
-        WorkPlaneHandler dcCurrentwpTemp = CplCurrentModel.GetWorkPlaneHandler();
+        WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
         CoordinateSystem cCsbBeam = aFirst.GetCoordinateSystem();
-        dcCurrentwpTemp.SetCurrentTransformationPlane(new TransformationPlane(cCsbBeam));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cCsbBeam));
         // The same mirroring as in CreateReferenceBeams. Work-plane state must match for the
         // central line to be computed consistently.
         if (!IsPartFlipped(aSecond))
         {
-            dcCurrentwpTemp.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
+            workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
         }
         CreateCentralLine(aFirst, aSecond);
         CoordinateSystem cpscsbTemp = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
@@ -652,10 +652,10 @@ internal class SlabConnectionBuilder
         }
         // Two planes are applied in turn. The second is built in the coordinates of the first and
         // adds only the vertical top offset.
-        dcCurrentwpTemp.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
         cpscsbTemp = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
         AdjustTopOffset(aFirst, aSecond, cpscsbTemp);
-        dcCurrentwpTemp.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
     }
 
     //-----------------------------------------------------------------------------
@@ -1160,14 +1160,14 @@ internal class SlabConnectionBuilder
                 }
                 for (int iCurrent = 0; iCurrent < dcpointccpdList.Count; iCurrent++)
                 {
-                    WorkPlaneHandler dcwpcadd = CplCurrentModel.GetWorkPlaneHandler();
-                    TransformationPlane dccurspcadd = dcwpcadd.GetCurrentTransformationPlane();
+                    WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
+                    TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
                     // Wall-attached details get a work plane at each position, centred on the
                     // wall's Y and Z. It is restored after insertion.
                     if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
                     {
                         //localy oriented
-                        dcwpcadd.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2, (dcssecs.MaximumPoint.Z + dcssecs.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
+                        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2, (dcssecs.MaximumPoint.Z + dcssecs.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
                     }
 
                     Vector cvVdetail = new Vector(0, 1000, 0);
@@ -1236,7 +1236,7 @@ internal class SlabConnectionBuilder
                     }
                     if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
                     {
-                        dcwpcadd.SetCurrentTransformationPlane(dccurspcadd);
+                        workPlaneHandler.SetCurrentTransformationPlane(savedPlane);
                     }
                 }
                 // Closes the SetPlane opened for this row's vertical location.
