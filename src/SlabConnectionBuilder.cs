@@ -32,8 +32,8 @@ internal class SlabConnectionBuilder
     private double CdoubleInterval;
     private Point CdblInterPoint;
     private Beam CmlcCentralLine;
-    private Beam Csepa;
-    private Beam Csepara;
+    private Beam CsecondMarker;
+    private Beam CreferenceMarker;
     private List<double> CdblGapSplitStart = new List<double>();
     private List<double> CdblGapSplitEnd = new List<double>();
 
@@ -196,8 +196,8 @@ internal class SlabConnectionBuilder
             Lsecond = new Line(dCsSecond.Origin, dCsSecond.Origin + dCsSecond.AxisX);
         }
 
-        Csepa.Select();
-        Lsecond.Origin = new Point(Csepa.StartPoint.X, Csepa.StartPoint.Y, Csepa.StartPoint.Z);
+        CsecondMarker.Select();
+        Lsecond.Origin = new Point(CsecondMarker.StartPoint.X, CsecondMarker.StartPoint.Y, CsecondMarker.StartPoint.Z);
         GeometricPlane geoPlFirst = new GeometricPlane(dCsFirst);
         // First local Intersection
         Point HssPointFirst = Intersection.LineToPlane(Lsecond, geoPlFirst);
@@ -251,8 +251,8 @@ internal class SlabConnectionBuilder
     //-----------------------------------------------------------------------------
     private void AdjustStartOfCL(ref CoordinateSystem aCs)
     {
-        Csepara.Select();
-        Point pointStart = Csepara.StartPoint;
+        CreferenceMarker.Select();
+        Point pointStart = CreferenceMarker.StartPoint;
         // Only X and Y move to the reference point. Z stays as it was.
         aCs.Origin.X = pointStart.X;
         aCs.Origin.Y = pointStart.Y;
@@ -377,12 +377,12 @@ internal class SlabConnectionBuilder
         WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
         TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
 
-        Csepara.Select();
-        Point intersectionPoint = Csepara.StartPoint;
+        CreferenceMarker.Select();
+        Point intersectionPoint = CreferenceMarker.StartPoint;
         if (aSecond is ContourPlate)
         {
-            Csepa.Select();
-            cplane.Origin = Csepa.StartPoint;
+            CsecondMarker.Select();
+            cplane.Origin = CsecondMarker.StartPoint;
             cplane.AxisY = Vector.Cross(cCsSecond.AxisX, cCsSecond.AxisY);
         }
         else
@@ -580,7 +580,7 @@ internal class SlabConnectionBuilder
         double dobleP9Y = 0;
         double dobleP9Z = 0;
         aSecond.Select();
-        // The three report values are the coordinates of a point on the second part. Csepa marks
+        // The three report values are the coordinates of a point on the second part. CsecondMarker marks
         // that point with a 100-long vertical helper beam in global coordinates.
         aSecond.GetReportProperty(StringLookup.ata(19056), ref dobleP9X);
         aSecond.GetReportProperty(StringLookup.ata(19050), ref dobleP9Y);
@@ -588,14 +588,14 @@ internal class SlabConnectionBuilder
 
         WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
         TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
-        // An empty transformation plane means global coordinates, so Csepa is created in global
+        // An empty transformation plane means global coordinates, so CsecondMarker is created in global
         // space.
         workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane());
 
-        Csepa = new Beam(new Point(dobleP9X, dobleP9Y, dobleP9Z), new Point(dobleP9X, dobleP9Y, dobleP9Z + 100));
-        Csepa.Class = StringLookup.ata(18904);
-        Csepa.Profile.ProfileString = StringLookup.ata(18913);
-        Csepa.Insert();
+        CsecondMarker = new Beam(new Point(dobleP9X, dobleP9Y, dobleP9Z), new Point(dobleP9X, dobleP9Y, dobleP9Z + 100));
+        CsecondMarker.Class = StringLookup.ata(18904);
+        CsecondMarker.Profile.ProfileString = StringLookup.ata(18913);
+        CsecondMarker.Insert();
         aFirst.Select();
         CoordinateSystem cCstlNullPointFirst = aFirst.GetCoordinateSystem();
         workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cCstlNullPointFirst));
@@ -607,10 +607,10 @@ internal class SlabConnectionBuilder
         }
         Point dcpointTemp = new Point();
         CalculateStart_EndOfCL(aFirst, aSecond, ref dcpointTemp);
-        Csepara = new Beam(new Point(dcpointTemp), new Point(dcpointTemp.X, dcpointTemp.Y, dcpointTemp.Z + 100));
-        Csepara.Class = StringLookup.ata(18904);
-        Csepara.Profile.ProfileString = StringLookup.ata(18913);
-        Csepara.Insert();
+        CreferenceMarker = new Beam(new Point(dcpointTemp), new Point(dcpointTemp.X, dcpointTemp.Y, dcpointTemp.Z + 100));
+        CreferenceMarker.Class = StringLookup.ata(18904);
+        CreferenceMarker.Profile.ProfileString = StringLookup.ata(18913);
+        CreferenceMarker.Insert();
         // Restores the work plane that was active on entry.
         workPlaneHandler.SetCurrentTransformationPlane(savedPlane);
     }
@@ -1486,8 +1486,8 @@ internal class SlabConnectionBuilder
     {
         bool isFlipped = IsPartFlipped(aSecond);
         CmlcCentralLine.Select();
-        Csepa.Select();
-        Point secondReference = Csepa.StartPoint;
+        CsecondMarker.Select();
+        Point secondReference = CsecondMarker.StartPoint;
         Vector direction = null;
         Point edgeStart;
         Point edgeEnd;
@@ -1515,7 +1515,7 @@ internal class SlabConnectionBuilder
             edgeEnd = csSecond.Origin + csSecond.AxisX;
         }
         // Both candidate directions along the second part's edge are 500 long. The one whose tip
-        // is farther from Csepa's start (a point inside the second part) is used, so that type 7
+        // is farther from CsecondMarker's start (a point inside the second part) is used, so that type 7
         // runs into the second part across the joint.
         Vector backward = new Vector(edgeStart - edgeEnd);
         Vector forward = new Vector(edgeEnd - edgeStart);
@@ -3221,7 +3221,7 @@ internal class SlabConnectionBuilder
         // Must run last: the placement steps re-select these helper beams. After a failed step
         // some of them may not have been made.
         CmlcCentralLine?.Delete();
-        Csepa?.Delete();
-        Csepara?.Delete();
+        CsecondMarker?.Delete();
+        CreferenceMarker?.Delete();
     }
 }
