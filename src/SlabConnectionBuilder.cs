@@ -576,15 +576,15 @@ internal class SlabConnectionBuilder
     //-----------------------------------------------------------------------------
     public void CreateReferenceBeams(Beam aFirst, Part aSecond)
     {
-        double dobleP9X = 0;
-        double dobleP9Y = 0;
-        double dobleP9Z = 0;
+        double pointX = 0;
+        double pointY = 0;
+        double pointZ = 0;
         aSecond.Select();
         // The three report values are the coordinates of a point on the second part. CsecondMarker marks
         // that point with a 100-long vertical helper beam in global coordinates.
-        aSecond.GetReportProperty(StringLookup.ata(19056), ref dobleP9X);
-        aSecond.GetReportProperty(StringLookup.ata(19050), ref dobleP9Y);
-        aSecond.GetReportProperty(StringLookup.ata(19052), ref dobleP9Z);
+        aSecond.GetReportProperty(StringLookup.ata(19056), ref pointX);
+        aSecond.GetReportProperty(StringLookup.ata(19050), ref pointY);
+        aSecond.GetReportProperty(StringLookup.ata(19052), ref pointZ);
 
         WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
         TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
@@ -592,22 +592,22 @@ internal class SlabConnectionBuilder
         // space.
         workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane());
 
-        CsecondMarker = new Beam(new Point(dobleP9X, dobleP9Y, dobleP9Z), new Point(dobleP9X, dobleP9Y, dobleP9Z + 100));
+        CsecondMarker = new Beam(new Point(pointX, pointY, pointZ), new Point(pointX, pointY, pointZ + 100));
         CsecondMarker.Class = StringLookup.ata(18904);
         CsecondMarker.Profile.ProfileString = StringLookup.ata(18913);
         CsecondMarker.Insert();
         aFirst.Select();
-        CoordinateSystem cCstlNullPointFirst = aFirst.GetCoordinateSystem();
-        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cCstlNullPointFirst));
+        CoordinateSystem csFirst = aFirst.GetCoordinateSystem();
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(csFirst));
         if (!IsPartFlipped(aSecond))
         {
             // For a non-flipped part the wall plane is mirrored in X, so the same geometry rules
             // apply on either side.
             workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
         }
-        Point dcpointTemp = new Point();
-        CalculateStart_EndOfCL(aFirst, aSecond, ref dcpointTemp);
-        CreferenceMarker = new Beam(new Point(dcpointTemp), new Point(dcpointTemp.X, dcpointTemp.Y, dcpointTemp.Z + 100));
+        Point referencePoint = new Point();
+        CalculateStart_EndOfCL(aFirst, aSecond, ref referencePoint);
+        CreferenceMarker = new Beam(new Point(referencePoint), new Point(referencePoint.X, referencePoint.Y, referencePoint.Z + 100));
         CreferenceMarker.Class = StringLookup.ata(18904);
         CreferenceMarker.Profile.ProfileString = StringLookup.ata(18913);
         CreferenceMarker.Insert();
