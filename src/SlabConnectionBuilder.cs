@@ -441,12 +441,12 @@ internal class SlabConnectionBuilder
                 }
             }
         }
-        ArrayList Calist = (ArrayList)((ArrayList)faceGroups[groupIndex])[faceIndex];
+        ArrayList largestFace = (ArrayList)((ArrayList)faceGroups[groupIndex])[faceIndex];
         // The chosen face is flattened onto Y = 0, so all later distances are measured in the XZ
         // plane.
-        for (int i = 0; i < Calist.Count; i++)
+        for (int i = 0; i < largestFace.Count; i++)
         {
-            (Calist[i] as Point).Y = 0.0;
+            (largestFace[i] as Point).Y = 0.0;
         }
 
         int bottomIndex = 0;
@@ -454,9 +454,9 @@ internal class SlabConnectionBuilder
         double bottomZ = 0.0;
         // Finds the vertex with the largest X within 50 of the bottom Z. Ties on X keep the higher
         // Z.
-        for (int i = 0; i < Calist.Count; i++)
+        for (int i = 0; i < largestFace.Count; i++)
         {
-            Point vertex = Calist[i] as Point;
+            Point vertex = largestFace[i] as Point;
             if (Compare.IN(vertex.Z, dslSolid.MinimumPoint.Z - 50, dslSolid.MinimumPoint.Z + 50) && Compare.GE(vertex.X, maxX))
             {
                 bool takeVertex = true;
@@ -476,9 +476,9 @@ internal class SlabConnectionBuilder
         maxX = double.MinValue;
         double topZ = 0;
         // Finds the vertex with the largest X within 50 of the top Z. Ties on X keep the lower Z.
-        for (int i = 0; i < Calist.Count; i++)
+        for (int i = 0; i < largestFace.Count; i++)
         {
-            Point vertex = Calist[i] as Point;
+            Point vertex = largestFace[i] as Point;
             if (Compare.IN(vertex.Z, dslSolid.MaximumPoint.Z - 50, dslSolid.MaximumPoint.Z + 50) && Compare.GE(vertex.X, maxX))
             {
                 bool takeVertex = true;
@@ -495,69 +495,69 @@ internal class SlabConnectionBuilder
             }
         }
 
-        // The two vertices split the contour into two chains. dcsList runs forward between them.
-        // dcssList wraps around the remaining part and is closed back to the start vertex.
+        // The two vertices split the contour into two chains. forwardChain runs forward between them.
+        // wrappedChain wraps around the remaining part and is closed back to the start vertex.
         if (bottomIndex > topIndex)
             Swap<int>(ref bottomIndex, ref topIndex);
 
-        ArrayList dcsList = new ArrayList();
-        ArrayList dcssList = new ArrayList();
+        ArrayList forwardChain = new ArrayList();
+        ArrayList wrappedChain = new ArrayList();
         for (int i = bottomIndex; i <= topIndex; i++)
         {
-            dcsList.Add(Calist[i]);
+            forwardChain.Add(largestFace[i]);
         }
-        for (int i = topIndex; i % Calist.Count != bottomIndex; i++)
+        for (int i = topIndex; i % largestFace.Count != bottomIndex; i++)
         {
-            dcssList.Add(Calist[i % Calist.Count]);
+            wrappedChain.Add(largestFace[i % largestFace.Count]);
         }
-        dcssList.Add(Calist[bottomIndex]);
+        wrappedChain.Add(largestFace[bottomIndex]);
 
-        if (Calist.Count > 1)
+        if (largestFace.Count > 1)
         {
-            bool boolTemp = true;
-            int intTemp = 0;
+            bool inForwardChain = true;
+            int edgeIndex = 0;
             Line cCmlcLine = GetCentralLine(aFirst);
-            double dobleLengthTemp = double.MaxValue;
+            double minDistance = double.MaxValue;
             // The edge whose midpoint is nearest the wall axis becomes the central line.
-            for (int i = 0; i < dcsList.Count - 1; i++)
+            for (int i = 0; i < forwardChain.Count - 1; i++)
             {
-                Point ptnTemp = CalculateMiddlePoint(dcsList[i] as Point, dcsList[i + 1] as Point);
-                double dobleDistanceTemp = Distance.PointToLine(ptnTemp, cCmlcLine);
-                if (dobleDistanceTemp < dobleLengthTemp)
+                Point edgeMiddle = CalculateMiddlePoint(forwardChain[i] as Point, forwardChain[i + 1] as Point);
+                double distance = Distance.PointToLine(edgeMiddle, cCmlcLine);
+                if (distance < minDistance)
                 {
-                    dobleLengthTemp = dobleDistanceTemp;
-                    intTemp = i;
-                    boolTemp = true;
+                    minDistance = distance;
+                    edgeIndex = i;
+                    inForwardChain = true;
                 }
             }
-            for (int n = 0; n < dcssList.Count - 1; n++)
+            for (int n = 0; n < wrappedChain.Count - 1; n++)
             {
-                Point pt2Temp = CalculateMiddlePoint(dcssList[n] as Point, dcssList[n + 1] as Point);
-                double dobleDistanceTemp2 = Distance.PointToLine(pt2Temp, cCmlcLine);
-                if (dobleDistanceTemp2 < dobleLengthTemp)
+                Point edgeMiddle = CalculateMiddlePoint(wrappedChain[n] as Point, wrappedChain[n + 1] as Point);
+                double distance = Distance.PointToLine(edgeMiddle, cCmlcLine);
+                if (distance < minDistance)
                 {
-                    dobleLengthTemp = dobleDistanceTemp2;
-                    intTemp = n;
-                    boolTemp = false;
+                    minDistance = distance;
+                    edgeIndex = n;
+                    inForwardChain = false;
                 }
             }
             // A non-zero borderIndex (1-based) replaces the chosen edge index. The chain choice
             // still comes from the distance search.
             if (CdataPlugin.borderIndex != 0)
             {
-                intTemp = CdataPlugin.borderIndex - 1;
+                edgeIndex = CdataPlugin.borderIndex - 1;
             }
-            if (boolTemp)
+            if (inForwardChain)
             {
                 // Clamps the index to the last edge of the chain.
-                if (!(intTemp < dcsList.Count)) intTemp = dcsList.Count - 2; //index out of range bugfix
-                CmlcCentralLine = new Beam(dcsList[intTemp] as Point, dcsList[(intTemp + 1) % dcsList.Count] as Point);
+                if (!(edgeIndex < forwardChain.Count)) edgeIndex = forwardChain.Count - 2;
+                CmlcCentralLine = new Beam(forwardChain[edgeIndex] as Point, forwardChain[(edgeIndex + 1) % forwardChain.Count] as Point);
                 CmlcCentralLine.Profile.ProfileString = StringLookup.ata(18913);
             }
             else
             {
-                if (!(intTemp < dcssList.Count)) intTemp = dcssList.Count - 2; //index out of range bugfix
-                CmlcCentralLine = new Beam(dcssList[intTemp] as Point, dcssList[(intTemp + 1) % dcssList.Count] as Point);
+                if (!(edgeIndex < wrappedChain.Count)) edgeIndex = wrappedChain.Count - 2;
+                CmlcCentralLine = new Beam(wrappedChain[edgeIndex] as Point, wrappedChain[(edgeIndex + 1) % wrappedChain.Count] as Point);
                 CmlcCentralLine.Profile.ProfileString = StringLookup.ata(18913);
             }
             CmlcCentralLine.Class = StringLookup.ata(18904);
