@@ -668,15 +668,15 @@ internal class SlabConnectionBuilder
     {
         double dblMinX = 0;
         double dblMaxX = 0;
-        double dobleStart = 0;
-        double dobleDistance = 0;
-        double dobleDistance2 = 0;
-        double dobbledistanceStart = 0;
+        double wallMiddleX = 0;
+        double jointStartX = 0;
+        double jointEndX = 0;
+        double jointMiddleX = 0;
         Solid dcssSolid = aFirst.GetSolid();
         Solid dslSolid = aSecond.GetSolid();
         dblMinX = dcssSolid.MinimumPoint.X;
         dblMaxX = dcssSolid.MaximumPoint.X;
-        dobleStart = (dcssSolid.MinimumPoint.X + dcssSolid.MaximumPoint.X) / 2;
+        wallMiddleX = (dcssSolid.MinimumPoint.X + dcssSolid.MaximumPoint.X) / 2;
 
         int topOffsetSystem = CdataPlugin.topOffsetSystem;
         // Systems 1, 4 and 7 use the slab's bounding box in X. Systems 0, 3 and 6 use sliced
@@ -684,85 +684,85 @@ internal class SlabConnectionBuilder
         // the raw central line ends.
         if (topOffsetSystem == 1 || topOffsetSystem == 4 || topOffsetSystem == 7)
         {
-            dobleDistance2 = dslSolid.MaximumPoint.X;
-            dobleDistance = dslSolid.MinimumPoint.X;
-            dobbledistanceStart = (dslSolid.MinimumPoint.X + dslSolid.MaximumPoint.X) / 2;
+            jointEndX = dslSolid.MaximumPoint.X;
+            jointStartX = dslSolid.MinimumPoint.X;
+            jointMiddleX = (dslSolid.MinimumPoint.X + dslSolid.MaximumPoint.X) / 2;
         }
         else if (topOffsetSystem == 0 || topOffsetSystem == 3 || topOffsetSystem == 6)
         {
-            ArrayList dcaList = new ArrayList();
-            ArrayList flateInter = new ArrayList();
-            double dDistanceNODE = double.MaxValue;
-            double dLength = double.MinValue;
-            double dobleP9 = dslSolid.MaximumPoint.Y;
-            double dobleP9X9 = dslSolid.MinimumPoint.Y;
-            double dobleP9Y9 = dslSolid.MinimumPoint.X;
-            double dobleP9Z9 = dslSolid.MaximumPoint.X;
+            ArrayList crossings = new ArrayList();
+            ArrayList allCrossings = new ArrayList();
+            double lowestX = double.MaxValue;
+            double highestX = double.MinValue;
+            double slabMaxY = dslSolid.MaximumPoint.Y;
+            double slabMinY = dslSolid.MinimumPoint.Y;
+            double slabMinX = dslSolid.MinimumPoint.X;
+            double slabMaxX = dslSolid.MaximumPoint.X;
             // Ten horizontal slices spaced evenly across the slab's Y range. The first and last
             // are moved 0.26 inside the solid, so the lines do not run exactly along the top and
             // bottom faces.
-            double dobpDoint4 = (dobleP9 - dobleP9X9) / 10;
+            double sliceStep = (slabMaxY - slabMinY) / 10;
             for (int i = 0; i < 10; i++)
             {
                 if (i == 0)
                 {
                     // The lines reach 5 beyond the solid's X range so that every crossing with the
                     // solid is returned.
-                    dcaList = dslSolid.Intersect(new Point(dobleP9Y9 - 5, dobleP9X9 + 0.26, 0), new Point(dobleP9Z9 + 5, dobleP9X9 + 0.26, 0));
+                    crossings = dslSolid.Intersect(new Point(slabMinX - 5, slabMinY + 0.26, 0), new Point(slabMaxX + 5, slabMinY + 0.26, 0));
                 }
                 else if (i < 9)
                 {
-                    dcaList = dslSolid.Intersect(new Point(dobleP9Y9 - 5, dobleP9X9 + i * dobpDoint4, 0), new Point(dobleP9Z9 + 5, dobleP9X9 + i * dobpDoint4, 0));
+                    crossings = dslSolid.Intersect(new Point(slabMinX - 5, slabMinY + i * sliceStep, 0), new Point(slabMaxX + 5, slabMinY + i * sliceStep, 0));
                 }
                 // At i == 9 both the ninth slice and the inset top slice are added, giving eleven
                 // slices in all.
                 if (i == 9)
                 {
-                    dcaList = dslSolid.Intersect(new Point(dobleP9Y9 - 5, dobleP9X9 + i * dobpDoint4, 0), new Point(dobleP9Z9 + 5, dobleP9X9 + i * dobpDoint4, 0));
-                    flateInter.AddRange(dcaList);
-                    dcaList = dslSolid.Intersect(new Point(dobleP9Y9 - 5, dobleP9 - 0.26, 0), new Point(dobleP9Z9 + 5, dobleP9 - 0.26, 0));
+                    crossings = dslSolid.Intersect(new Point(slabMinX - 5, slabMinY + i * sliceStep, 0), new Point(slabMaxX + 5, slabMinY + i * sliceStep, 0));
+                    allCrossings.AddRange(crossings);
+                    crossings = dslSolid.Intersect(new Point(slabMinX - 5, slabMaxY - 0.26, 0), new Point(slabMaxX + 5, slabMaxY - 0.26, 0));
                 }
-                flateInter.AddRange(dcaList);
-                dcaList = new ArrayList();
+                allCrossings.AddRange(crossings);
+                crossings = new ArrayList();
             }
-            for (int i = 0; i < flateInter.Count; i++)
+            for (int i = 0; i < allCrossings.Count; i++)
             {
-                Point point_x = flateInter[i] as Point;
-                if (point_x.X < dDistanceNODE)
+                Point crossing = allCrossings[i] as Point;
+                if (crossing.X < lowestX)
                 {
-                    dobleDistance = point_x.X;
-                    dDistanceNODE = point_x.X;
+                    jointStartX = crossing.X;
+                    lowestX = crossing.X;
                 }
-                if (point_x.X > dLength)
+                if (crossing.X > highestX)
                 {
-                    dobleDistance2 = point_x.X;
-                    dLength = point_x.X;
+                    jointEndX = crossing.X;
+                    highestX = crossing.X;
                 }
             }
-            dobbledistanceStart = (dobleDistance + dobleDistance2) / 2;
+            jointMiddleX = (jointStartX + jointEndX) / 2;
         }
         else if (topOffsetSystem == 2 || topOffsetSystem == 5 || topOffsetSystem == 8)
         {
             CmlcCentralLine.Select();
-            Line APLine = new Line(new Point(0, 0, 0), new Point(1000, 0, 0));
-            Point APPointTemp = Projection.PointToLine(CmlcCentralLine.StartPoint, APLine);
-            Point APPointTemp2 = Projection.PointToLine(CmlcCentralLine.EndPoint, APLine);
-            dobleDistance = APPointTemp.X;
-            dobleDistance2 = APPointTemp2.X;
+            Line xAxis = new Line(new Point(0, 0, 0), new Point(1000, 0, 0));
+            Point projectedStart = Projection.PointToLine(CmlcCentralLine.StartPoint, xAxis);
+            Point projectedEnd = Projection.PointToLine(CmlcCentralLine.EndPoint, xAxis);
+            jointStartX = projectedStart.X;
+            jointEndX = projectedEnd.X;
             // The central line may run either way; the extent is kept from low to high X.
-            if (dobleDistance > dobleDistance2) Swap<double>(ref dobleDistance, ref dobleDistance2);
-            dobbledistanceStart = (dobleDistance + dobleDistance2) / 2;
+            if (jointStartX > jointEndX) Swap<double>(ref jointStartX, ref jointEndX);
+            jointMiddleX = (jointStartX + jointEndX) / 2;
         }
         else
         {
             CmlcCentralLine.Select();
-            dobleDistance = CmlcCentralLine.StartPoint.X;
-            dobleDistance2 = CmlcCentralLine.EndPoint.X;
-            dobbledistanceStart = (dobleDistance + dobleDistance2) / 2;
+            jointStartX = CmlcCentralLine.StartPoint.X;
+            jointEndX = CmlcCentralLine.EndPoint.X;
+            jointMiddleX = (jointStartX + jointEndX) / 2;
         }
 
         CdoubleFirstLength = Math.Abs(dblMaxX - dblMinX);
-        CdoubleSecondLength = Math.Abs(dobleDistance2 - dobleDistance);
+        CdoubleSecondLength = Math.Abs(jointEndX - jointStartX);
 
         CintNoExtraStart = Input.ParseFloatList(CdataPlugin.extraDistStart, ref CdblGapSplitStart);
         CdoubleExtraStart = 0.0;
@@ -795,27 +795,27 @@ internal class SlabConnectionBuilder
             CintNoExtraEnd = 0;
         }
 
-        double dobble_S;
-        double dobble_Z;
+        double overlapStart;
+        double overlapEnd;
         if (CdataPlugin.locationSystem == 0)
         {
             // The run is limited to the overlap of the wall extent and the joint extent. The ends
             // are swapped if the overlap is reversed.
-            if (dobleDistance > dblMinX) dobble_S = dobleDistance;
-            else dobble_S = dblMinX;
-            if (dobleDistance2 < dblMaxX) dobble_Z = dobleDistance2;
-            else dobble_Z = dblMaxX;
-            if (dobble_Z < dobble_S)
+            if (jointStartX > dblMinX) overlapStart = jointStartX;
+            else overlapStart = dblMinX;
+            if (jointEndX < dblMaxX) overlapEnd = jointEndX;
+            else overlapEnd = dblMaxX;
+            if (overlapEnd < overlapStart)
             {
-                double dobbleTemp = dobble_Z;
-                dobble_Z = dobble_S;
-                dobble_S = dobbleTemp;
+                double temp = overlapEnd;
+                overlapEnd = overlapStart;
+                overlapStart = temp;
             }
-            CdoubleTotalLength = Math.Abs(dobble_Z - dobble_S) - CdataPlugin.distStart - CdataPlugin.distEnd;
+            CdoubleTotalLength = Math.Abs(overlapEnd - overlapStart) - CdataPlugin.distStart - CdataPlugin.distEnd;
             // distStart on the shared data object is overwritten with an absolute X. A second call
             // of CalculateSpacings would shift it again, and the point lists are appended to, not
             // cleared.
-            CdataPlugin.distStart = dobble_S + CdataPlugin.distStart;
+            CdataPlugin.distStart = overlapStart + CdataPlugin.distStart;
         }
         else if (CdataPlugin.locationSystem == 1)
         {
@@ -825,17 +825,17 @@ internal class SlabConnectionBuilder
         else if (CdataPlugin.locationSystem == 2)
         {
             CdoubleTotalLength = CdoubleSecondLength - CdataPlugin.distStart - CdataPlugin.distEnd;
-            CdataPlugin.distStart = CdataPlugin.distStart + dobleDistance;
+            CdataPlugin.distStart = CdataPlugin.distStart + jointStartX;
         }
         else if (CdataPlugin.locationSystem == 3)
         {
-            CdoubleTotalLength = dobleDistance2 - dblMinX - CdataPlugin.distStart - CdataPlugin.distEnd;
+            CdoubleTotalLength = jointEndX - dblMinX - CdataPlugin.distStart - CdataPlugin.distEnd;
             CdataPlugin.distStart = CdataPlugin.distStart + dblMinX;
         }
         else if (CdataPlugin.locationSystem == 4)
         {
-            CdoubleTotalLength = dblMaxX - dobleDistance - CdataPlugin.distStart - CdataPlugin.distEnd;
-            CdataPlugin.distStart = dobleDistance + CdataPlugin.distStart;
+            CdoubleTotalLength = dblMaxX - jointStartX - CdataPlugin.distStart - CdataPlugin.distEnd;
+            CdataPlugin.distStart = jointStartX + CdataPlugin.distStart;
         }
         else if (CdataPlugin.locationSystem == 5)
         {
@@ -843,12 +843,12 @@ internal class SlabConnectionBuilder
             // distStart before the wall midpoint (5) or the joint midpoint (6) and spans
             // distStart+distEnd.
             CdoubleTotalLength = CdataPlugin.distStart + CdataPlugin.distEnd;
-            CdataPlugin.distStart = dobleStart - CdataPlugin.distStart;
+            CdataPlugin.distStart = wallMiddleX - CdataPlugin.distStart;
         }
         else if (CdataPlugin.locationSystem == 6)
         {
             CdoubleTotalLength = CdataPlugin.distStart + CdataPlugin.distEnd;
-            CdataPlugin.distStart = dobbledistanceStart - CdataPlugin.distStart;
+            CdataPlugin.distStart = jointMiddleX - CdataPlugin.distStart;
         }
 
         CdoubleLengthExtra = CdoubleTotalLength - CdoubleExtraStart - CdoubleExtraEnd;
@@ -875,7 +875,7 @@ internal class SlabConnectionBuilder
         }
 
         // The midpoint of the joint extent, used by the "middle" creation position.
-        CdblInterPoint = new Point((dobleDistance + dobleDistance2) / 2, 0, 0);
+        CdblInterPoint = new Point((jointStartX + jointEndX) / 2, 0, 0);
         if (CdoubleExtraStart > 0)
         {
             for (int v = 0; v < CintNoExtraStart; v++)
@@ -944,7 +944,7 @@ internal class SlabConnectionBuilder
         }
         if (CdataPlugin.interSwitch == 1)
         {
-            UI.DrawLine(new Point(dobleDistance, 0, 0), new Point(dobleDistance2, 0, 0));
+            UI.DrawLine(new Point(jointStartX, 0, 0), new Point(jointEndX, 0, 0));
         }
 
         List<double> dblDistanceList1 = new List<double>();
@@ -953,20 +953,20 @@ internal class SlabConnectionBuilder
         Input.ParseFloatList(CdataPlugin.distanceList2, ref dblDistanceList2);
         for (int i = 0; i < dblDistanceList1.Count; i++)
         {
-            double d_t8 = dblDistanceList1[i];
+            double position = dblDistanceList1[i];
             // Only free positions strictly inside the joint extent are kept. A value equal to
             // either end is dropped.
-            if (dobleDistance < d_t8 && d_t8 < dobleDistance2)
+            if (jointStartX < position && position < jointEndX)
             {
-                CdblFreeList1.Add(new Point(d_t8, 0, 0));
+                CdblFreeList1.Add(new Point(position, 0, 0));
             }
         }
         for (int i = 0; i < dblDistanceList2.Count; i++)
         {
-            double d_t9 = dblDistanceList2[i];
-            if (dobleDistance < d_t9 && d_t9 < dobleDistance2)
+            double position = dblDistanceList2[i];
+            if (jointStartX < position && position < jointEndX)
             {
-                CdblFreeList2.Add(new Point(d_t9, 0, 0));
+                CdblFreeList2.Add(new Point(position, 0, 0));
             }
         }
     }
