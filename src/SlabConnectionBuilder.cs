@@ -982,27 +982,27 @@ internal class SlabConnectionBuilder
         // Joint selection: 0 and 1 use the bottom plane, 2 and 3 the middle, 4 and 5 the top. Even
         // values project onto the wall centre line, odd values offset directly. Any other value
         // keeps the origin at 0,0.
-        int dIntjktek = CdataPlugin.jointsSecCB;
-        double dDistanceinnNODE = CdataPlugin.jointDisVal;
+        int jointPosition = CdataPlugin.jointsSecCB;
+        double jointDistance = CdataPlugin.jointDisVal;
 
-        Vector cvNormalX2nBeam1 = null;
-        CalculateLocationDetail(awall, aSecond, 2, ref cvNormalX2nBeam1);
+        Vector cvNormal = null;
+        CalculateLocationDetail(awall, aSecond, 2, ref cvNormal);
         Vector cvCenconLine = null;
         CalculateLocationDetail(awall, aSecond, 7, ref cvCenconLine);
         awall.Select();
         Solid solid = awall.GetSolid();
-        double d9124 = Distance.PointToPoint(new Point(0, 0, 0), solid.MinimumPoint);
-        double d9125 = Distance.PointToPoint(new Point(0, 0, 0), solid.MaximumPoint);
-        double dobleA = d9124;
-        if (d9124 < d9125)
+        double dMin = Distance.PointToPoint(new Point(0, 0, 0), solid.MinimumPoint);
+        double dMax = Distance.PointToPoint(new Point(0, 0, 0), solid.MaximumPoint);
+        double dExtent = dMin;
+        if (dMin < dMax)
         {
-            dobleA = d9125;
+            dExtent = dMax;
         }
         Line dcwallcent = new Line(new Point(0, 0, 0), new Point(cvCenconLine));
 
         SetPlane cpl_set_plane = new SetPlane(CplCurrentModel);
-        CoordinateSystem cccwc = awall.GetCoordinateSystem();
-        cpl_set_plane.Begin(cccwc.Origin, cccwc.AxisX, cccwc.AxisY);
+        CoordinateSystem csFirst = awall.GetCoordinateSystem();
+        cpl_set_plane.Begin(csFirst.Origin, csFirst.AxisX, csFirst.AxisY);
         awall.Select();
         solid = awall.GetSolid();
         Point dcpointA = solid.MinimumPoint;
@@ -1026,59 +1026,59 @@ internal class SlabConnectionBuilder
         GeometricPlane geometricPlaneExport2 = new GeometricPlane(dcpointA2, vector3, vector4);
         // The vertical probe line spans the largest corner distance in both directions, so it
         // reaches both face planes.
-        Line lineExport = new Line(new Point(0, 0, dobleA), new Point(0, 0, -dobleA));
-        Point dcpoint2J = Intersection.LineToPlane(lineExport, geometricPlaneExport2);
-        Point dcpointJ = Intersection.LineToPlane(lineExport, geometricPlaneExport);
-        // After the swap, dcpointJ is the higher crossing and dcpoint2J the lower.
-        if (dcpoint2J.Z > dcpointJ.Z)
+        Line lineExport = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
+        Point pointLow = Intersection.LineToPlane(lineExport, geometricPlaneExport2);
+        Point pointHigh = Intersection.LineToPlane(lineExport, geometricPlaneExport);
+        // After the swap, pointHigh is the higher crossing and pointLow the lower.
+        if (pointLow.Z > pointHigh.Z)
         {
-            Point dobitemp = new Point(dcpointJ);
-            dcpointJ = new Point(dcpoint2J);
-            dcpoint2J = new Point(dobitemp);
+            Point temp = new Point(pointHigh);
+            pointHigh = new Point(pointLow);
+            pointLow = new Point(temp);
         }
 
         Vector vectorNORMAL1 = new Vector(new Point(100, 0, 0) - new Point(0, 0, 0));
         Vector vectorNORMAL2 = new Vector(new Point(0, 100, 0) - new Point(0, 0, 0));
-        double normalx = 0;
-        double normalz = 0;
+        double originX = 0;
+        double originZ = 0;
         // The offset vector is scaled to the joint distance before it is subtracted.
-        cvNormalX2nBeam1.Normalize(dDistanceinnNODE);
+        cvNormal.Normalize(jointDistance);
         GeometricPlane geometricplaneNORMAL;
         Point center1;
-        switch (dIntjktek)
+        switch (jointPosition)
         {
             case 0:
-                geometricplaneNORMAL = new GeometricPlane(new Point(dcpoint2J.X - cvNormalX2nBeam1.X, 0, dcpoint2J.Z - cvNormalX2nBeam1.Z), vectorNORMAL1, vectorNORMAL2);
+                geometricplaneNORMAL = new GeometricPlane(new Point(pointLow.X - cvNormal.X, 0, pointLow.Z - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
                 center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                normalx = center1.X;
-                normalz = center1.Z;
+                originX = center1.X;
+                originZ = center1.Z;
                 break;
             case 1:
-                normalx = dcpoint2J.X - cvNormalX2nBeam1.X;
-                normalz = dcpoint2J.Z - cvNormalX2nBeam1.Z;
+                originX = pointLow.X - cvNormal.X;
+                originZ = pointLow.Z - cvNormal.Z;
                 break;
             case 2:
-                geometricplaneNORMAL = new GeometricPlane(new Point((dcpoint2J.X + dcpointJ.X) / 2 - cvNormalX2nBeam1.X, 0, (dcpoint2J.Z + dcpointJ.Z) / 2 - cvNormalX2nBeam1.Z), vectorNORMAL1, vectorNORMAL2);
+                geometricplaneNORMAL = new GeometricPlane(new Point((pointLow.X + pointHigh.X) / 2 - cvNormal.X, 0, (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
                 center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                normalx = center1.X;
-                normalz = center1.Z;
+                originX = center1.X;
+                originZ = center1.Z;
                 break;
             case 3:
-                normalx = (dcpoint2J.X + dcpointJ.X) / 2 - cvNormalX2nBeam1.X;
-                normalz = (dcpoint2J.Z + dcpointJ.Z) / 2 - cvNormalX2nBeam1.Z;
+                originX = (pointLow.X + pointHigh.X) / 2 - cvNormal.X;
+                originZ = (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z;
                 break;
             case 4:
-                geometricplaneNORMAL = new GeometricPlane(new Point(dcpointJ.X - cvNormalX2nBeam1.X, 0, dcpointJ.Z - cvNormalX2nBeam1.Z), vectorNORMAL1, vectorNORMAL2);
+                geometricplaneNORMAL = new GeometricPlane(new Point(pointHigh.X - cvNormal.X, 0, pointHigh.Z - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
                 center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                normalx = center1.X;
-                normalz = center1.Z;
+                originX = center1.X;
+                originZ = center1.Z;
                 break;
             case 5:
-                normalx = dcpointJ.X - cvNormalX2nBeam1.X;
-                normalz = dcpointJ.Z - cvNormalX2nBeam1.Z;
+                originX = pointHigh.X - cvNormal.X;
+                originZ = pointHigh.Z - cvNormal.Z;
                 break;
         }
-        TransformationPlane csetp = new TransformationPlane(new Point(normalx, 0, normalz), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+        TransformationPlane csetp = new TransformationPlane(new Point(originX, 0, originZ), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
         CplCurrentModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(csetp);
         if (CdataPlugin.distriSwitch != 1)
         {
@@ -1330,8 +1330,8 @@ internal class SlabConnectionBuilder
         }
         Vector cvNormal = null;
         CalculateLocationDetail(aFirst, aSecond, 2, ref cvNormal);
-        CoordinateSystem cccwc = aFirst.GetCoordinateSystem();
-        cplSetPlane.Begin(cccwc.Origin, cccwc.AxisX, cccwc.AxisY);
+        CoordinateSystem csFirst = aFirst.GetCoordinateSystem();
+        cplSetPlane.Begin(csFirst.Origin, csFirst.AxisX, csFirst.AxisY);
         aFirst.Select();
         solid = aFirst.GetSolid();
         Point dcpointA = solid.MinimumPoint;
@@ -1350,38 +1350,38 @@ internal class SlabConnectionBuilder
         GeometricPlane planeMin = new GeometricPlane(dcpointA, new Vector(dcpointA3 - dcpointA), new Vector(dcpw1ctAP1 - dcpointA));
         GeometricPlane planeMax = new GeometricPlane(dcpointA2, new Vector(dcpointA4 - dcpointA2), new Vector(dcpw1ctAP2 - dcpointA2));
         Line lineExport = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
-        Point pointTop = Intersection.LineToPlane(lineExport, planeMax);
-        Point pointBottom = Intersection.LineToPlane(lineExport, planeMin);
-        // After the swap, pointBottom is the higher crossing and pointTop the lower. Vertical 1
+        Point pointLow = Intersection.LineToPlane(lineExport, planeMax);
+        Point pointHigh = Intersection.LineToPlane(lineExport, planeMin);
+        // After the swap, pointHigh is the higher crossing and pointLow the lower. Vertical 1
         // offsets from the lower one, 3 from the higher one.
-        if (pointTop.Z > pointBottom.Z)
+        if (pointLow.Z > pointHigh.Z)
         {
-            Point ptemp = new Point(pointBottom);
-            pointBottom = new Point(pointTop);
-            pointTop = new Point(ptemp);
+            Point ptemp = new Point(pointHigh);
+            pointHigh = new Point(pointLow);
+            pointLow = new Point(ptemp);
         }
         // The normal is scaled to the offset, so the vertical position moves by exactly aOffset.
         // Values other than 1–3 leave aPoint unchanged.
         cvNormal.Normalize(aOffset);
         if (aVertical == 1)
         {
-            aPoint.X = pointTop.X + cvNormal.X;
-            aPoint.Y = pointTop.Y + cvNormal.Y;
-            aPoint.Z = pointTop.Z + cvNormal.Z;
+            aPoint.X = pointLow.X + cvNormal.X;
+            aPoint.Y = pointLow.Y + cvNormal.Y;
+            aPoint.Z = pointLow.Z + cvNormal.Z;
             return;
         }
         if (aVertical == 2)
         {
-            aPoint.X = (pointTop.X + pointBottom.X) / 2 - cvNormal.X;
-            aPoint.Y = (pointTop.Y + pointBottom.Y) / 2 - cvNormal.Y;
-            aPoint.Z = (pointTop.Z + pointBottom.Z) / 2 - cvNormal.Z;
+            aPoint.X = (pointLow.X + pointHigh.X) / 2 - cvNormal.X;
+            aPoint.Y = (pointLow.Y + pointHigh.Y) / 2 - cvNormal.Y;
+            aPoint.Z = (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z;
             return;
         }
         if (aVertical == 3)
         {
-            aPoint.X = pointBottom.X - cvNormal.X;
-            aPoint.Y = pointBottom.Y - cvNormal.Y;
-            aPoint.Z = pointBottom.Z - cvNormal.Z;
+            aPoint.X = pointHigh.X - cvNormal.X;
+            aPoint.Y = pointHigh.Y - cvNormal.Y;
+            aPoint.Z = pointHigh.Z - cvNormal.Z;
         }
     }
 
