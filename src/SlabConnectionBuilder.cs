@@ -1253,20 +1253,20 @@ internal class SlabConnectionBuilder
     // FUNCTION NAME: Cplacecom
     //  - inserts a component with a polygon input
     //-----------------------------------------------------------------------------
-    private void Cplacecom(string path, double dist, Part cBeam, double vart, string numberp)
+    private void Cplacecom(string path, double dist, Part cBeam, double rotation, string name)
     {
         List<ComponentItem> catalogComponents = getComponentInCatalog();
         ComponentInput cmgivin = new ComponentInput();
         // The single polygon point carries the offset in X and the rotation value in Y.
-        Point dcuPoint = new Point(dist, vart);
+        Point dcuPoint = new Point(dist, rotation);
         Polygon cplg = new Polygon();
         cplg.Points.Add(dcuPoint);
         cmgivin.AddInputObject(cBeam);
         cmgivin.AddInputPolygon(cplg);
         Component ccccomponent = new Component(cmgivin);
-        ccccomponent.Name = numberp;
+        ccccomponent.Name = name;
         // A name not found in the catalog gives number -1.
-        ccccomponent.Number = getcomponentnumber(catalogComponents, numberp);
+        ccccomponent.Number = getcomponentnumber(catalogComponents, name);
         ccccomponent.LoadAttributesFromFile(path);
         if (ccccomponent.Insert())
             return;
@@ -1274,15 +1274,15 @@ internal class SlabConnectionBuilder
         System.Windows.Forms.MessageBox.Show(StringLookup.ata(18945));
     }
 
-    private int getcomponentnumber(List<ComponentItem> formlist, string checknumber)
+    private int getcomponentnumber(List<ComponentItem> catalogItems, string name)
     {
         int result = -1;
 
-        foreach (ComponentItem mal in formlist)
+        foreach (ComponentItem item in catalogItems)
         {
-            if (mal.Name == checknumber)
+            if (item.Name == name)
             {
-                result = mal.Number;
+                result = item.Number;
                 break;
             }
         }
