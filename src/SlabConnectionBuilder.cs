@@ -1427,34 +1427,34 @@ internal class SlabConnectionBuilder
                 {
                     continue;
                 }
-                ModelObjectEnumerator ivalicomp = aComponents[first].GetChildren();
-                ivalicomp.Reset();
-                ArrayList Cogeom0 = new ArrayList();
-                while (ivalicomp.MoveNext())
+                ModelObjectEnumerator children = aComponents[first].GetChildren();
+                children.Reset();
+                ArrayList firstParts = new ArrayList();
+                while (children.MoveNext())
                 {
-                    Part dpart = ivalicomp.Current as Part;
-                    if (dpart != null)
+                    Part part = children.Current as Part;
+                    if (part != null)
                     {
-                        Cogeom0.Add(dpart);
+                        firstParts.Add(part);
                     }
                 }
-                ivalicomp = aComponents[second].GetChildren();
-                ivalicomp.Reset();
-                ArrayList Cogeom1 = new ArrayList();
-                while (ivalicomp.MoveNext())
+                children = aComponents[second].GetChildren();
+                children.Reset();
+                ArrayList secondParts = new ArrayList();
+                while (children.MoveNext())
                 {
-                    Part dpart = ivalicomp.Current as Part;
-                    if (dpart != null)
+                    Part part = children.Current as Part;
+                    if (part != null)
                     {
-                        Cogeom1.Add(dpart);
+                        secondParts.Add(part);
                     }
                 }
-                for (int i = 0; i < Cogeom0.Count; i++)
+                for (int i = 0; i < firstParts.Count; i++)
                 {
-                    for (int n = 0; n < Cogeom1.Count; n++)
+                    for (int n = 0; n < secondParts.Count; n++)
                     {
-                        CorrectObjectList(Cogeom0[i] as Part, Cogeom1[n] as Part);
-                        CorrectObjectList(Cogeom1[n] as Part, Cogeom0[i] as Part);
+                        CorrectObjectList(firstParts[i] as Part, secondParts[n] as Part);
+                        CorrectObjectList(secondParts[n] as Part, firstParts[i] as Part);
                     }
                 }
             }
@@ -1682,12 +1682,12 @@ internal class SlabConnectionBuilder
     public void PlaceBeamConnections(Beam aFirst, Part aSecondPart)
     {
         List<Component> dcomponents = new List<Component>();
-        List<int> dIntmounts = new List<int>();
-        List<Beam> dobjproList = new List<Beam>();
-        Point cptemporal = aSecondPart.GetSolid().MinimumPoint;
-        Point dctemoral2 = aSecondPart.GetSolid().MaximumPoint;
-        Point dcpointBelow = new Point(cptemporal.X, cptemporal.Y, cptemporal.Z - 5000);
-        Point dcpointAbove = new Point(cptemporal.X, cptemporal.Y, dctemoral2.Z + 5000);
+        List<int> connectionTypes = new List<int>();
+        List<Beam> targetParts = new List<Beam>();
+        Point secondMin = aSecondPart.GetSolid().MinimumPoint;
+        Point secondMax = aSecondPart.GetSolid().MaximumPoint;
+        Point dcpointBelow = new Point(secondMin.X, secondMin.Y, secondMin.Z - 5000);
+        Point dcpointAbove = new Point(secondMin.X, secondMin.Y, secondMax.Z + 5000);
         SetPlane setpln = new SetPlane(CplCurrentModel);
 
         for (int dloopCounter = 0; dloopCounter < Defaults.SixthIndex; dloopCounter++)
@@ -1818,8 +1818,8 @@ internal class SlabConnectionBuilder
                         // The three lists stay index-aligned. Only successfully inserted
                         // components are added.
                         dcomponents.Add(ccccomponent);
-                        dIntmounts.Add(CdataPlugin.ccppConnection[dloopCounter]);
-                        dobjproList.Add(cBeam2);
+                        connectionTypes.Add(CdataPlugin.ccppConnection[dloopCounter]);
+                        targetParts.Add(cBeam2);
                     }
                 }
                 if (CdataPlugin.ccppVer[dloopCounter] != 0)
@@ -1833,19 +1833,19 @@ internal class SlabConnectionBuilder
 
         List<pelnovel.Connection.weldStructureData> weldStructures = CdataPlugin.GetWeldStructureList();
         List<Weld> weldList = pelnovel.Connection.GetWeldList(ref weldStructures);
-        Weld cweldo = new Weld();
+        Weld weld = new Weld();
         // Only the first weld definition is used. An empty list falls back to a default Weld.
         if (weldList.Count > 0)
         {
-            cweldo = weldList[0];
+            weld = weldList[0];
         }
         for (int i = 0; i < dcomponents.Count; i++)
         {
-            ModelObjectEnumerator ivalicomp = dcomponents[i].GetChildren();
+            ModelObjectEnumerator children = dcomponents[i].GetChildren();
             // Only the first child of each component is connected.
-            while (ivalicomp.MoveNext())
+            while (children.MoveNext())
             {
-                pelnovel.Connection.ConnectPartToPart(dobjproList[i], ivalicomp.Current, (pelnovel.Constants.ConnectionType)dIntmounts[i], cweldo);
+                pelnovel.Connection.ConnectPartToPart(targetParts[i], children.Current, (pelnovel.Constants.ConnectionType)connectionTypes[i], weld);
                 break;
             }
         }
