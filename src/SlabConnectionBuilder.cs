@@ -624,8 +624,8 @@ internal class SlabConnectionBuilder
     public void SetupWorkPlane(Beam aFirst, Part aSecond)
     {
         WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
-        CoordinateSystem cCsbBeam = aFirst.GetCoordinateSystem();
-        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cCsbBeam));
+        CoordinateSystem csFirst = aFirst.GetCoordinateSystem();
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(csFirst));
         // The same mirroring as in CreateReferenceBeams. Work-plane state must match for the
         // central line to be computed consistently.
         if (!IsPartFlipped(aSecond))
@@ -633,29 +633,29 @@ internal class SlabConnectionBuilder
             workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(0, 0, 0), new Vector(-1000, 0, 0), new Vector(0, 1000, 0)));
         }
         CreateCentralLine(aFirst, aSecond);
-        CoordinateSystem cpscsbTemp = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+        CoordinateSystem planeCs = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
         // top offset
         int topOffsetSystem = CdataPlugin.topOffsetSystem;
         // The top offset system chooses the origin: the reference start for 0,1,3,4,6,7, the
         // central line for 2,5,8, and the central line midpoint and direction otherwise.
         if (topOffsetSystem == 0 || topOffsetSystem == 1 || topOffsetSystem == 3 || topOffsetSystem == 4 || topOffsetSystem == 6 || topOffsetSystem == 7)
         {
-            AdjustStartOfCL(ref cpscsbTemp);
+            AdjustStartOfCL(ref planeCs);
         }
         else if (topOffsetSystem == 2 || topOffsetSystem == 5 || topOffsetSystem == 8)
         {
-            AdjustTrendToCentralLine(aSecond, ref cpscsbTemp);
+            AdjustTrendToCentralLine(aSecond, ref planeCs);
         }
         else
         {
-            AdjustTrendToMiddlePointOfCL(ref cpscsbTemp);
+            AdjustTrendToMiddlePointOfCL(ref planeCs);
         }
         // Two planes are applied in turn. The second is built in the coordinates of the first and
         // adds only the vertical top offset.
-        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
-        cpscsbTemp = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
-        AdjustTopOffset(aFirst, aSecond, cpscsbTemp);
-        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(cpscsbTemp));
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(planeCs));
+        planeCs = new CoordinateSystem(new Point(0, 0, 0), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+        AdjustTopOffset(aFirst, aSecond, planeCs);
+        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(planeCs));
     }
 
     //-----------------------------------------------------------------------------
