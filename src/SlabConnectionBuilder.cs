@@ -1170,13 +1170,13 @@ internal class SlabConnectionBuilder
                         workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2, (dcssecs.MaximumPoint.Z + dcssecs.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
                     }
 
-                    Vector cvVdetail = new Vector(0, 1000, 0);
-                    if (CdataPlugin.ccpdOrientation[dloopCounter] == 4) cvVdetail = new Vector(1000, 0, 0);
-                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 3) cvVdetail = new Vector(-1000, 0, 0);
-                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 5) cvVdetail = new Vector(0, 1000, 0);
-                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 6) cvVdetail = new Vector(0, -1000, 0);
-                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 1) cvVdetail = new Vector(0, 0, 1000);
-                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 2) cvVdetail = new Vector(0, 0, -1000);
+                    Vector upVector = new Vector(0, 1000, 0);
+                    if (CdataPlugin.ccpdOrientation[dloopCounter] == 4) upVector = new Vector(1000, 0, 0);
+                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 3) upVector = new Vector(-1000, 0, 0);
+                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 5) upVector = new Vector(0, 1000, 0);
+                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 6) upVector = new Vector(0, -1000, 0);
+                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 1) upVector = new Vector(0, 0, 1000);
+                    else if (CdataPlugin.ccpdOrientation[dloopCounter] == 2) upVector = new Vector(0, 0, -1000);
 
                     // A matching name sends the row through Cplacecom as a component, not as a
                     // detail.
@@ -1186,15 +1186,15 @@ internal class SlabConnectionBuilder
                     }
                     else
                     {
-                        Detail dcldetT = new Detail();
-                        dcldetT.Name = CdataPlugin.ccpdName[dloopCounter];
-                        dcldetT.Number = -1;
-                        dcldetT.LoadAttributesFromFile(CdataPlugin.ccpdFile[dloopCounter]);
-                        dcldetT.PositionType = PositionTypeEnum.MIDDLE_PLANE;
-                        dcldetT.UpVector = cvVdetail;
-                        dcldetT.AutoDirectionType = AutoDirectionTypeEnum.AUTODIR_NA;
-                        dcldetT.SetPrimaryObject(cBeam2);
-                        dcldetT.SetReferencePoint(new Point(0, 0, 0));
+                        Detail detail = new Detail();
+                        detail.Name = CdataPlugin.ccpdName[dloopCounter];
+                        detail.Number = -1;
+                        detail.LoadAttributesFromFile(CdataPlugin.ccpdFile[dloopCounter]);
+                        detail.PositionType = PositionTypeEnum.MIDDLE_PLANE;
+                        detail.UpVector = upVector;
+                        detail.AutoDirectionType = AutoDirectionTypeEnum.AUTODIR_NA;
+                        detail.SetPrimaryObject(cBeam2);
+                        detail.SetReferencePoint(new Point(0, 0, 0));
                         aSecondPart.Select();
                         Solid dcssecst = aSecondPart.GetSolid();
                         double dDistanceTemp = 0;
@@ -1214,24 +1214,24 @@ internal class SlabConnectionBuilder
                         // itself. Details on the wall take the offset Y and the marker's Z.
                         if (CdataPlugin.ccpdConTo[dloopCounter] == 1)
                         {
-                            dcldetT.SetAttribute(StringLookup.ata(19016), dcpointccpdList[iCurrent].Y);
+                            detail.SetAttribute(StringLookup.ata(19016), dcpointccpdList[iCurrent].Y);
                         }
                         else
                         {
-                            dcldetT.SetAttribute(StringLookup.ata(19016), dDistanceTemp);
+                            detail.SetAttribute(StringLookup.ata(19016), dDistanceTemp);
                         }
                         if (CdataPlugin.ccpdConTo[dloopCounter] == 1)
                         {
-                            dcldetT.SetAttribute(StringLookup.ata(19000), dcpointccpdList[iCurrent].X);
+                            detail.SetAttribute(StringLookup.ata(19000), dcpointccpdList[iCurrent].X);
                         }
                         else
                         {
                             originMarker.Select();
-                            dcldetT.SetAttribute(StringLookup.ata(19000), originMarker.StartPoint.Z);
+                            detail.SetAttribute(StringLookup.ata(19000), originMarker.StartPoint.Z);
                         }
-                        if (!dcldetT.Insert())
+                        if (!detail.Insert())
                         {
-                            Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(18990)) + dcldetT.Name);
+                            Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(18990)) + detail.Name);
                         }
                     }
                     if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
