@@ -69,10 +69,10 @@ internal class SlabConnectionBuilder
     // PARAMETER LIST: part
     // BOOLEAN RETURN: true or false
     //-----------------------------------------------------------------------------
-    private bool IsPartFlipped(Part a)
+    private bool IsPartFlipped(Part aPart)
     {
-        a.Select();
-        Solid APsolid = a.GetSolid();
+        aPart.Select();
+        Solid APsolid = aPart.GetSolid();
         double dMinZ = Math.Abs(APsolid.MinimumPoint.Z);
         double dMaxZ = Math.Abs(APsolid.MaximumPoint.Z);
         bool dbPartFlipped = true;
