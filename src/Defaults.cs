@@ -87,7 +87,7 @@ internal class Defaults
 
 	public static readonly int StartValue;
 
-	public static readonly int DelayMs;
+	public static readonly int MaxPositions;
 
 	public static readonly int TimeoutMs;
 
@@ -105,11 +105,11 @@ internal class Defaults
 
 	public static readonly int FourthIndex;
 
-	public static readonly int FifthIndex;
+	public static readonly int CcpdRowCount;
 
-	public static readonly int SixthIndex;
+	public static readonly int CcppRowCount;
 
-	public static readonly int SeventhIndex;
+	public static readonly int CcpsRowCount;
 
 	public Defaults()
 	{
@@ -122,7 +122,7 @@ internal class Defaults
 	static Defaults()
 	{
 		StartValue = 2;
-		DelayMs = 50;
+		MaxPositions = 50;
 		TimeoutMs = 120;
 		AttemptLimit = 2;
 		BaseIndex = 0;
@@ -132,10 +132,9 @@ internal class Defaults
 		// DefaultRatio takes its value from Constants.DEF in pelnovel.
 		DefaultRatio = Constants.DEF;
 		FourthIndex = 4;
-		// FifthIndex, SixthIndex and SeventhIndex all equal ThirdIndex (3), so they point at the
-		// same position.
-		FifthIndex = 3;
-		SixthIndex = 3;
-		SeventhIndex = 3;
+		// The dialog holds three rows each of ccpd, ccpp and ccps attributes.
+		CcpdRowCount = 3;
+		CcppRowCount = 3;
+		CcpsRowCount = 3;
 	}
 }

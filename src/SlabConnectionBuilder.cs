@@ -38,7 +38,7 @@ internal class SlabConnectionBuilder
     private List<double> CdblGapSplitEnd = new List<double>();
 
     //** these variables keep the data from spliting the central line
-    private double[] _CdblLength = new double[3 * Defaults.DelayMs];
+    private double[] _CdblLength = new double[3 * Defaults.MaxPositions];
     private List<Point> CdblPointList = new List<Point>();
     private List<Point> CdblEndList = new List<Point>();
     private List<Point> CdblInnerList = new List<Point>();
@@ -767,27 +767,27 @@ internal class SlabConnectionBuilder
         CintNoExtraStart = Input.ParseFloatList(CdataPlugin.extraDistStart, ref CdblGapSplitStart);
         CdoubleExtraStart = 0.0;
         for (int i = 0; i < CdblGapSplitStart.Count; i++) CdoubleExtraStart += CdblGapSplitStart[i];
-        if (CintNoExtraStart > Defaults.DelayMs) CintNoExtraStart = Defaults.DelayMs;
+        if (CintNoExtraStart > Defaults.MaxPositions) CintNoExtraStart = Defaults.MaxPositions;
         // A start-gap sum below 0.1 counts as no start gaps at all, so a list of zeros is ignored.
         if (CdoubleExtraStart < 0.1)
         {
             CdoubleExtraStart = 0.0;
             CintNoExtraStart = 0;
         }
-        // The number of intermediate positions is clamped into 0..Defaults.DelayMs on the shared
-        // data, so the interval division never uses a negative count.
+        // The number of intermediate positions is clamped into 0..Defaults.MaxPositions on the
+        // shared data, so the interval division never uses a negative count.
         if (CdataPlugin.numberExtraDet < 0)
         {
             CdataPlugin.numberExtraDet = 0;
         }
-        else if (CdataPlugin.numberExtraDet > Defaults.DelayMs)
+        else if (CdataPlugin.numberExtraDet > Defaults.MaxPositions)
         {
-            CdataPlugin.numberExtraDet = Defaults.DelayMs;
+            CdataPlugin.numberExtraDet = Defaults.MaxPositions;
         }
         CintNoExtraEnd = Input.ParseFloatList(CdataPlugin.extraDistEnd, ref CdblGapSplitEnd);
         CdoubleExtraEnd = 0.0;
         for (int i = 0; i < CdblGapSplitEnd.Count; i++) CdoubleExtraEnd += CdblGapSplitEnd[i];
-        if (CintNoExtraEnd > Defaults.DelayMs) CintNoExtraEnd = Defaults.DelayMs;
+        if (CintNoExtraEnd > Defaults.MaxPositions) CintNoExtraEnd = Defaults.MaxPositions;
         // The same threshold applies to the end gaps.
         if (CdoubleExtraEnd < 0.1)
         {
@@ -1105,7 +1105,7 @@ internal class SlabConnectionBuilder
         originMarker.Insert();
         SetPlane dcccpd = new SetPlane(CplCurrentModel);
 
-        for (int dloopCounter = 0; dloopCounter < Defaults.FifthIndex; dloopCounter++)
+        for (int dloopCounter = 0; dloopCounter < Defaults.CcpdRowCount; dloopCounter++)
         {
             // Rows with an empty name or connect-to value 3 are skipped.
             if (CdataPlugin.ccpdName[dloopCounter].Length > 0 && CdataPlugin.ccpdConTo[dloopCounter] != 3)
@@ -1690,7 +1690,7 @@ internal class SlabConnectionBuilder
         Point dcpointAbove = new Point(secondMin.X, secondMin.Y, secondMax.Z + 5000);
         SetPlane setpln = new SetPlane(CplCurrentModel);
 
-        for (int dloopCounter = 0; dloopCounter < Defaults.SixthIndex; dloopCounter++)
+        for (int dloopCounter = 0; dloopCounter < Defaults.CcppRowCount; dloopCounter++)
         {
             if (CdataPlugin.ccppName[dloopCounter].Length > 0 && CdataPlugin.ccppCreatePos[dloopCounter] != 0)
             {
@@ -1859,7 +1859,7 @@ internal class SlabConnectionBuilder
     public void PlaceSeams(Beam aFirst, Part aSecondPart)
     {
         SetPlane setpln = new SetPlane(CplCurrentModel);
-        for (int dloopCounter = 0; dloopCounter < Defaults.SeventhIndex; dloopCounter++)
+        for (int dloopCounter = 0; dloopCounter < Defaults.CcpsRowCount; dloopCounter++)
         {
             if (!(CdataPlugin.ccpsName[dloopCounter].Length > 0 && CdataPlugin.ccpsCreatePos[dloopCounter] != 0))
             {

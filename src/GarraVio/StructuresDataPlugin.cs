@@ -185,15 +185,15 @@ namespace GarraVio
             distanceList1 = data.distanceList1;
             distanceList2 = data.distanceList2;
             //
-            ccpdName = new string[Defaults.FifthIndex];
-            ccpdFile = new string[Defaults.FifthIndex];
-            ccpdOrientation = new int[Defaults.FifthIndex];
-            ccpdPos = new int[Defaults.FifthIndex];
-            ccpdCreatePos = new int[Defaults.FifthIndex];
-            ccpdHOffset = new double[Defaults.FifthIndex];
-            ccpdConTo = new int[Defaults.FifthIndex];
-            ccpdCbVerRot = new double[Defaults.FifthIndex];
-            ccpdVer = new int[Defaults.FifthIndex];
+            ccpdName = new string[Defaults.CcpdRowCount];
+            ccpdFile = new string[Defaults.CcpdRowCount];
+            ccpdOrientation = new int[Defaults.CcpdRowCount];
+            ccpdPos = new int[Defaults.CcpdRowCount];
+            ccpdCreatePos = new int[Defaults.CcpdRowCount];
+            ccpdHOffset = new double[Defaults.CcpdRowCount];
+            ccpdConTo = new int[Defaults.CcpdRowCount];
+            ccpdCbVerRot = new double[Defaults.CcpdRowCount];
+            ccpdVer = new int[Defaults.CcpdRowCount];
             ccpdConTo[0] = data.ccpd_con_to1; ccpdConTo[1] = data.ccpd_con_to2; ccpdConTo[2] = data.ccpd_con_to3;
             ccpdName[0] = data.ccpd_name1; ccpdName[1] = data.ccpd_name2; ccpdName[2] = data.ccpd_name3;
             ccpdCreatePos[0] = data.ccpd_create_pos1; ccpdCreatePos[1] = data.ccpd_create_pos2; ccpdCreatePos[2] = data.ccpd_create_pos3;
@@ -204,15 +204,15 @@ namespace GarraVio
             ccpdCbVerRot[0] = data.ccpd_cbVerRot1; ccpdCbVerRot[1] = data.ccpd_cbVerRot2; ccpdCbVerRot[2] = data.ccpd_cbVerRot3;
             ccpdVer[0] = data.ccpd_ver1; ccpdVer[1] = data.ccpd_ver2; ccpdVer[2] = data.ccpd_ver3;
             //
-            ccpsName = new string[Defaults.SeventhIndex];
-            ccpsFile = new string[Defaults.SeventhIndex];
-            ccpsUpdir = new int[Defaults.SeventhIndex];
-            ccpsCreatePos = new int[Defaults.SeventhIndex];
-            ccpsHOffset = new double[Defaults.SeventhIndex];
-            ccpsPos = new int[Defaults.SeventhIndex];
-            ccpsDirection = new int[Defaults.SeventhIndex];
-            ccpsCbVerRot = new double[Defaults.SeventhIndex];
-            ccpsVer = new int[Defaults.SeventhIndex];
+            ccpsName = new string[Defaults.CcpsRowCount];
+            ccpsFile = new string[Defaults.CcpsRowCount];
+            ccpsUpdir = new int[Defaults.CcpsRowCount];
+            ccpsCreatePos = new int[Defaults.CcpsRowCount];
+            ccpsHOffset = new double[Defaults.CcpsRowCount];
+            ccpsPos = new int[Defaults.CcpsRowCount];
+            ccpsDirection = new int[Defaults.CcpsRowCount];
+            ccpsCbVerRot = new double[Defaults.CcpsRowCount];
+            ccpsVer = new int[Defaults.CcpsRowCount];
             ccpsName[0] = data.ccps_name1; ccpsName[1] = data.ccps_name2; ccpsName[2] = data.ccps_name3;
             ccpsFile[0] = data.ccps_file1; ccpsFile[1] = data.ccps_file2; ccpsFile[2] = data.ccps_file3;
             ccpsCbVerRot[0] = data.ccps_cbVerRot1; ccpsCbVerRot[1] = data.ccps_cbVerRot2; ccpsCbVerRot[2] = data.ccps_cbVerRot3;
@@ -223,17 +223,17 @@ namespace GarraVio
             ccpsPos[0] = data.ccps_pos1; ccpsPos[1] = data.ccps_pos2; ccpsPos[2] = data.ccps_pos3;
             ccpsDirection[0] = data.ccps_direction1; ccpsDirection[1] = data.ccps_direction2; ccpsDirection[2] = data.ccps_direction3;
             //
-            ccppName = new string[Defaults.SixthIndex];
-            ccppFile = new string[Defaults.SixthIndex];
-            ccppRotation = new int[Defaults.SixthIndex];
-            ccppConTo = new int[Defaults.SixthIndex];
-            ccppConnection = new int[Defaults.SixthIndex];
-            ccppCreatePos = new int[Defaults.SixthIndex];
-            ccppHOffset = new double[Defaults.SixthIndex];
-            ccppPos = new int[Defaults.SixthIndex];
-            ccppDirection = new int[Defaults.SixthIndex];
-            ccppCbVerRot = new double[Defaults.SixthIndex];
-            ccppVer = new int[Defaults.SixthIndex];
+            ccppName = new string[Defaults.CcppRowCount];
+            ccppFile = new string[Defaults.CcppRowCount];
+            ccppRotation = new int[Defaults.CcppRowCount];
+            ccppConTo = new int[Defaults.CcppRowCount];
+            ccppConnection = new int[Defaults.CcppRowCount];
+            ccppCreatePos = new int[Defaults.CcppRowCount];
+            ccppHOffset = new double[Defaults.CcppRowCount];
+            ccppPos = new int[Defaults.CcppRowCount];
+            ccppDirection = new int[Defaults.CcppRowCount];
+            ccppCbVerRot = new double[Defaults.CcppRowCount];
+            ccppVer = new int[Defaults.CcppRowCount];
             ccppName[0] = data.ccpp_name1; ccppName[1] = data.ccpp_name2; ccppName[2] = data.ccpp_name3;
             ccppCbVerRot[0] = data.ccpp_cbVerRot1; ccppCbVerRot[1] = data.ccpp_cbVerRot2; ccppCbVerRot[2] = data.ccpp_cbVerRot3;
             ccppFile[0] = data.ccpp_file1; ccppFile[1] = data.ccpp_file2; ccppFile[2] = data.ccpp_file3;
@@ -425,7 +425,7 @@ namespace GarraVio
             if (parentPlugin.IsDefaultValue(distanceList1)) distanceList1 = string.Empty;
             if (parentPlugin.IsDefaultValue(distanceList2)) distanceList2 = string.Empty;
             //
-            for (int i = 0; i < Defaults.FifthIndex; i++)
+            for (int i = 0; i < Defaults.CcpdRowCount; i++)
             {
                 if (parentPlugin.IsDefaultValue(ccpdConTo[i])) ccpdConTo[i] = 0;
                 if (parentPlugin.IsDefaultValue(ccpdName[i])) ccpdName[i] = string.Empty;
@@ -442,7 +442,7 @@ namespace GarraVio
 
             }
             //
-            for (int i = 0; i < Defaults.SeventhIndex; i++)
+            for (int i = 0; i < Defaults.CcpsRowCount; i++)
             {
                 if (parentPlugin.IsDefaultValue(ccpsName[i])) ccpsName[i] = string.Empty;
                 if (parentPlugin.IsDefaultValue(ccpsFile[i])) ccpsFile[i] = "/";
@@ -455,7 +455,7 @@ namespace GarraVio
                 if (parentPlugin.IsDefaultValue(ccpsDirection[i])) ccpsDirection[i] = 0;
             }
             //
-            for (int i = 0; i < Defaults.SixthIndex; i++)
+            for (int i = 0; i < Defaults.CcppRowCount; i++)
             {
                 if (parentPlugin.IsDefaultValue(ccppName[i])) ccppName[i] = string.Empty;
                 if (parentPlugin.IsDefaultValue(ccppCbVerRot[i])) ccppCbVerRot[i] = 0;
