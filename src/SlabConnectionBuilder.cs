@@ -302,18 +302,18 @@ internal class SlabConnectionBuilder
     }
 
     //-----------------------------------------------------------------------------
-    // FUNCTION NAME: GetCentralLine
+    // FUNCTION NAME: GetWallAxis
     // PARAMETER LIST: first wall
-    // RETURN VALUE: central line
+    // RETURN VALUE: the wall's axis
     //-----------------------------------------------------------------------------
-    private Line GetCentralLine(Beam aFirst)
+    private Line GetWallAxis(Beam aFirst)
     {
         aFirst.Select();
         CoordinateSystem cCsbFirst = aFirst.GetCoordinateSystem();
-        Line cCmlcLine = new Line();
-        cCmlcLine.Origin = new Point(cCsbFirst.Origin);
-        cCmlcLine.Direction = new Vector(cCsbFirst.AxisX);
-        return cCmlcLine;
+        Line wallAxis = new Line();
+        wallAxis.Origin = new Point(cCsbFirst.Origin);
+        wallAxis.Direction = new Vector(cCsbFirst.AxisX);
+        return wallAxis;
     }
 
     //-----------------------------------------------------------------------------
@@ -516,13 +516,13 @@ internal class SlabConnectionBuilder
         {
             bool inForwardChain = true;
             int edgeIndex = 0;
-            Line cCmlcLine = GetCentralLine(aFirst);
+            Line wallAxis = GetWallAxis(aFirst);
             double minDistance = double.MaxValue;
             // The edge whose midpoint is nearest the wall axis becomes the central line.
             for (int i = 0; i < forwardChain.Count - 1; i++)
             {
                 Point edgeMiddle = CalculateMiddlePoint(forwardChain[i] as Point, forwardChain[i + 1] as Point);
-                double distance = Distance.PointToLine(edgeMiddle, cCmlcLine);
+                double distance = Distance.PointToLine(edgeMiddle, wallAxis);
                 if (distance < minDistance)
                 {
                     minDistance = distance;
@@ -533,7 +533,7 @@ internal class SlabConnectionBuilder
             for (int n = 0; n < wrappedChain.Count - 1; n++)
             {
                 Point edgeMiddle = CalculateMiddlePoint(wrappedChain[n] as Point, wrappedChain[n + 1] as Point);
-                double distance = Distance.PointToLine(edgeMiddle, cCmlcLine);
+                double distance = Distance.PointToLine(edgeMiddle, wallAxis);
                 if (distance < minDistance)
                 {
                     minDistance = distance;
@@ -580,8 +580,8 @@ internal class SlabConnectionBuilder
         double pointY = 0;
         double pointZ = 0;
         aSecond.Select();
-        // The three report values are the coordinates of a point on the second part. CsecondMarker marks
-        // that point with a 100-long vertical helper beam in global coordinates.
+        // The three report values are the coordinates of a point on the second part.
+        // CsecondMarker marks that point with a 100-long vertical helper beam in global coordinates.
         aSecond.GetReportProperty(StringLookup.ata(19056), ref pointX);
         aSecond.GetReportProperty(StringLookup.ata(19050), ref pointY);
         aSecond.GetReportProperty(StringLookup.ata(19052), ref pointZ);
@@ -1103,7 +1103,7 @@ internal class SlabConnectionBuilder
         originMarker.Class = StringLookup.ata(18904);
         originMarker.Profile.ProfileString = StringLookup.ata(18913);
         originMarker.Insert();
-        SetPlane dcccpd = new SetPlane(CplCurrentModel);
+        SetPlane setPlane = new SetPlane(CplCurrentModel);
 
         for (int dloopCounter = 0; dloopCounter < Defaults.CcpdRowCount; dloopCounter++)
         {
@@ -1112,16 +1112,16 @@ internal class SlabConnectionBuilder
             {
                 if (CdataPlugin.ccpdVer[dloopCounter] != 0)
                 {
-                    Point cpointccpd = new Point();
+                    Point verticalPoint = new Point();
                     double dVerRot = CdataPlugin.ccpdCbVerRot[dloopCounter];
-                    CalculateLocationOfVertLine(aFirst, aSecondPart, ref cpointccpd, dVerRot, CdataPlugin.ccpdVer[dloopCounter]);
-                    dcccpd.Begin(cpointccpd, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+                    CalculateLocationOfVertLine(aFirst, aSecondPart, ref verticalPoint, dVerRot, CdataPlugin.ccpdVer[dloopCounter]);
+                    setPlane.Begin(verticalPoint, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
                 }
                 // Value 0 attaches to the wall. Any other value attaches to the second part.
                 Part cBeam2 = CdataPlugin.ccpdConTo[dloopCounter] == 0 ? aFirst : aSecondPart;
                 List<Point> dcpointccpdList = new List<Point>();
                 aFirst.Select();
-                Solid dcssecs = aFirst.GetSolid();
+                Solid wallSolid = aFirst.GetSolid();
 
                 // Creation position: 1 all, 2 middle, 3 ends, 5 and 6 free lists, anything else
                 // inner positions. Free-list points keep their own Y and Z.
@@ -1167,7 +1167,7 @@ internal class SlabConnectionBuilder
                     if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
                     {
                         //localy oriented
-                        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2, (dcssecs.MaximumPoint.Z + dcssecs.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
+                        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (wallSolid.MaximumPoint.Y + wallSolid.MinimumPoint.Y) / 2, (wallSolid.MaximumPoint.Z + wallSolid.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
                     }
 
                     Vector upVector = new Vector(0, 1000, 0);
@@ -1178,11 +1178,11 @@ internal class SlabConnectionBuilder
                     else if (CdataPlugin.ccpdOrientation[dloopCounter] == 1) upVector = new Vector(0, 0, 1000);
                     else if (CdataPlugin.ccpdOrientation[dloopCounter] == 2) upVector = new Vector(0, 0, -1000);
 
-                    // A matching name sends the row through Cplacecom as a component, not as a
-                    // detail.
+                    // A matching name sends the row through PlaceComponent as a component, not as
+                    // a detail.
                     if (CdataPlugin.ccpdName[dloopCounter] == StringLookup.ata(19046))
                     {
-                        Cplacecom(CdataPlugin.ccpdFile[dloopCounter], CdataPlugin.ccpdHOffset[dloopCounter], cBeam2, CdataPlugin.ccpdCbVerRot[dloopCounter], CdataPlugin.ccpdName[dloopCounter]);
+                        PlaceComponent(CdataPlugin.ccpdFile[dloopCounter], CdataPlugin.ccpdHOffset[dloopCounter], cBeam2, CdataPlugin.ccpdCbVerRot[dloopCounter], CdataPlugin.ccpdName[dloopCounter]);
                     }
                     else
                     {
@@ -1196,19 +1196,19 @@ internal class SlabConnectionBuilder
                         detail.SetPrimaryObject(cBeam2);
                         detail.SetReferencePoint(new Point(0, 0, 0));
                         aSecondPart.Select();
-                        Solid dcssecst = aSecondPart.GetSolid();
+                        Solid secondSolid = aSecondPart.GetSolid();
                         double dDistanceTemp = 0;
                         if (CdataPlugin.ccpdPos[dloopCounter] == 0)
                         {
-                            dDistanceTemp = dcssecst.MinimumPoint.Y - CdataPlugin.ccpdHOffset[dloopCounter];
+                            dDistanceTemp = secondSolid.MinimumPoint.Y - CdataPlugin.ccpdHOffset[dloopCounter];
                         }
                         else if (CdataPlugin.ccpdPos[dloopCounter] == 1)
                         {
-                            dDistanceTemp = (dcssecst.MaximumPoint.Y + dcssecst.MinimumPoint.Y) / 2 - CdataPlugin.ccpdHOffset[dloopCounter];
+                            dDistanceTemp = (secondSolid.MaximumPoint.Y + secondSolid.MinimumPoint.Y) / 2 - CdataPlugin.ccpdHOffset[dloopCounter];
                         }
                         else
                         {
-                            dDistanceTemp = dcssecst.MaximumPoint.Y - CdataPlugin.ccpdHOffset[dloopCounter];
+                            dDistanceTemp = secondSolid.MaximumPoint.Y - CdataPlugin.ccpdHOffset[dloopCounter];
                         }
                         // Details on the second part take their attributes from the position
                         // itself. Details on the wall take the offset Y and the marker's Z.
@@ -1242,7 +1242,7 @@ internal class SlabConnectionBuilder
                 // Closes the SetPlane opened for this row's vertical location.
                 if (CdataPlugin.ccpdVer[dloopCounter] != 0)
                 {
-                    dcccpd.End();
+                    setPlane.End();
                 }
             }
         }
@@ -1250,31 +1250,31 @@ internal class SlabConnectionBuilder
     }
 
     //-----------------------------------------------------------------------------
-    // FUNCTION NAME: Cplacecom
+    // FUNCTION NAME: PlaceComponent
     //  - inserts a component with a polygon input
     //-----------------------------------------------------------------------------
-    private void Cplacecom(string path, double dist, Part cBeam, double rotation, string name)
+    private void PlaceComponent(string path, double dist, Part cBeam, double rotation, string name)
     {
-        List<ComponentItem> catalogComponents = getComponentInCatalog();
-        ComponentInput cmgivin = new ComponentInput();
+        List<ComponentItem> catalogComponents = GetCatalogComponents();
+        ComponentInput input = new ComponentInput();
         // The single polygon point carries the offset in X and the rotation value in Y.
-        Point dcuPoint = new Point(dist, rotation);
-        Polygon cplg = new Polygon();
-        cplg.Points.Add(dcuPoint);
-        cmgivin.AddInputObject(cBeam);
-        cmgivin.AddInputPolygon(cplg);
-        Component ccccomponent = new Component(cmgivin);
-        ccccomponent.Name = name;
+        Point polygonPoint = new Point(dist, rotation);
+        Polygon polygon = new Polygon();
+        polygon.Points.Add(polygonPoint);
+        input.AddInputObject(cBeam);
+        input.AddInputPolygon(polygon);
+        Component component = new Component(input);
+        component.Name = name;
         // A name not found in the catalog gives number -1.
-        ccccomponent.Number = getcomponentnumber(catalogComponents, name);
-        ccccomponent.LoadAttributesFromFile(path);
-        if (ccccomponent.Insert())
+        component.Number = GetComponentNumber(catalogComponents, name);
+        component.LoadAttributesFromFile(path);
+        if (component.Insert())
             return;
 
         System.Windows.Forms.MessageBox.Show(StringLookup.ata(18945));
     }
 
-    private int getcomponentnumber(List<ComponentItem> catalogItems, string name)
+    private int GetComponentNumber(List<ComponentItem> catalogItems, string name)
     {
         int result = -1;
 
@@ -1289,19 +1289,19 @@ internal class SlabConnectionBuilder
         return result;
     }
 
-    private List<ComponentItem> getComponentInCatalog()
+    private List<ComponentItem> GetCatalogComponents()
     {
-        CatalogHandler cmc = new CatalogHandler();
-        ComponentItemEnumerator dccie = cmc.GetComponentItems();
+        CatalogHandler catalog = new CatalogHandler();
+        ComponentItemEnumerator items = catalog.GetComponentItems();
         // Items whose access throws are skipped silently, so the list may be shorter than GetSize.
-        List<ComponentItem> liscom = new List<ComponentItem>(dccie.GetSize());
-        while (dccie.MoveNext())
+        List<ComponentItem> components = new List<ComponentItem>(items.GetSize());
+        while (items.MoveNext())
         {
             try
             {
-                if (dccie.Current != null)
+                if (items.Current != null)
                 {
-                    liscom.Add(dccie.Current);
+                    components.Add(items.Current);
                 }
             }
             catch
@@ -1309,7 +1309,7 @@ internal class SlabConnectionBuilder
             }
         }
 
-        return liscom;
+        return components;
     }
 
     //-----------------------------------------------------------------------------
@@ -1386,12 +1386,12 @@ internal class SlabConnectionBuilder
     }
 
     /// <summary>
-    /// Removes from the assembly of <paramref name="maingeometry"/> the sub-assemblies
-    /// whose main part is <paramref name="assemblysc"/>.
+    /// Removes from the assembly of <paramref name="aPart"/> the sub-assemblies
+    /// whose main part is <paramref name="aMainPart"/>.
     /// </summary>
-    private void CorrectObjectList(Part maingeometry, Part assemblysc)
+    private void RemoveSubAssemblies(Part aPart, Part aMainPart)
     {
-        Assembly assembly = maingeometry.GetAssembly();
+        Assembly assembly = aPart.GetAssembly();
         ArrayList subassemblylist = assembly.GetSubAssemblies();
 
         // Any sub-assembly whose main part matches is removed, and the assembly is saved once
@@ -1401,7 +1401,7 @@ internal class SlabConnectionBuilder
             Assembly aTempAssembly = subassemblylist[i] as Assembly;
             ModelObject moTempMain = aTempAssembly.GetMainPart();
 
-            if (moTempMain.Identifier.ID == assemblysc.Identifier.ID)
+            if (moTempMain.Identifier.ID == aMainPart.Identifier.ID)
             {
                 assembly.Remove(aTempAssembly);
             }
@@ -1453,8 +1453,8 @@ internal class SlabConnectionBuilder
                 {
                     for (int n = 0; n < secondParts.Count; n++)
                     {
-                        CorrectObjectList(firstParts[i] as Part, secondParts[n] as Part);
-                        CorrectObjectList(secondParts[n] as Part, firstParts[i] as Part);
+                        RemoveSubAssemblies(firstParts[i] as Part, secondParts[n] as Part);
+                        RemoveSubAssemblies(secondParts[n] as Part, firstParts[i] as Part);
                     }
                 }
             }
@@ -1515,8 +1515,8 @@ internal class SlabConnectionBuilder
             edgeEnd = csSecond.Origin + csSecond.AxisX;
         }
         // Both candidate directions along the second part's edge are 500 long. The one whose tip
-        // is farther from CsecondMarker's start (a point inside the second part) is used, so that type 7
-        // runs into the second part across the joint.
+        // is farther from CsecondMarker's start (a point inside the second part) is used, so that
+        // type 7 runs into the second part across the joint.
         Vector backward = new Vector(edgeStart - edgeEnd);
         Vector forward = new Vector(edgeEnd - edgeStart);
         backward.Normalize(500);
@@ -1696,7 +1696,7 @@ internal class SlabConnectionBuilder
             {
                 if (CdataPlugin.ccppVer[dloopCounter] != 0)
                 {
-                    Point cpointccpd = new Point();
+                    Point verticalPoint = new Point();
                     double dVerRot = CdataPlugin.ccppCbVerRot[dloopCounter];
                     // int.MinValue is the sentinel for "derive the offset from the wall". The
                     // value depends on how the vertical probe crosses the wall solid.
@@ -1726,25 +1726,25 @@ internal class SlabConnectionBuilder
                             dVerRot = CdataPlugin.ccppCbVerRot[dloopCounter];
                         }
                     }
-                    CalculateLocationOfVertLine(aFirst, aSecondPart, ref cpointccpd, dVerRot, CdataPlugin.ccppVer[dloopCounter]);
-                    setpln.Begin(cpointccpd, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+                    CalculateLocationOfVertLine(aFirst, aSecondPart, ref verticalPoint, dVerRot, CdataPlugin.ccppVer[dloopCounter]);
+                    setpln.Begin(verticalPoint, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
                 }
                 // The "as Beam" cast gives null when the second part is not a Beam.
                 Beam cBeam2 = CdataPlugin.ccppConTo[dloopCounter] == 0 ? aFirst : aSecondPart as Beam;
                 List<Point> dcpointccpdList = new List<Point>();
-                Solid dcssecs = aSecondPart.GetSolid();
+                Solid secondSolid = aSecondPart.GetSolid();
                 double dDistanceTemp = 0;
                 if (CdataPlugin.ccppPos[dloopCounter] == 0)
                 {
-                    dDistanceTemp = dcssecs.MinimumPoint.Y - CdataPlugin.ccppHOffset[dloopCounter];
+                    dDistanceTemp = secondSolid.MinimumPoint.Y - CdataPlugin.ccppHOffset[dloopCounter];
                 }
                 else if (CdataPlugin.ccppPos[dloopCounter] == 1)
                 {
-                    dDistanceTemp = (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2 - CdataPlugin.ccppHOffset[dloopCounter];
+                    dDistanceTemp = (secondSolid.MaximumPoint.Y + secondSolid.MinimumPoint.Y) / 2 - CdataPlugin.ccppHOffset[dloopCounter];
                 }
                 else
                 {
-                    dDistanceTemp = dcssecs.MaximumPoint.Y - CdataPlugin.ccppHOffset[dloopCounter];
+                    dDistanceTemp = secondSolid.MaximumPoint.Y - CdataPlugin.ccppHOffset[dloopCounter];
                 }
                 Vector cvDirection = null;
                 CalculateLocationDetail(aFirst, aSecondPart, CdataPlugin.ccppDirection[dloopCounter], ref cvDirection);
@@ -1784,40 +1784,40 @@ internal class SlabConnectionBuilder
                 }
                 for (int iCurrent = 0; iCurrent < dcpointccpdList.Count; iCurrent++)
                 {
-                    ComponentInput cmgivin = new ComponentInput();
-                    cmgivin.AddOneInputPosition(dcpointccpdList[iCurrent]);
-                    cmgivin.AddOneInputPosition(dcpointccpdList[iCurrent] + cvDirection);
-                    Component ccccomponent = new Component();
-                    ccccomponent.Name = CdataPlugin.ccppName[dloopCounter];
-                    ccccomponent.Number = -1;
-                    ccccomponent.LoadAttributesFromFile(CdataPlugin.ccppFile[dloopCounter]);
-                    ccccomponent.SetAttribute(StringLookup.ata(19168), 0);
+                    ComponentInput input = new ComponentInput();
+                    input.AddOneInputPosition(dcpointccpdList[iCurrent]);
+                    input.AddOneInputPosition(dcpointccpdList[iCurrent] + cvDirection);
+                    Component component = new Component();
+                    component.Name = CdataPlugin.ccppName[dloopCounter];
+                    component.Number = -1;
+                    component.LoadAttributesFromFile(CdataPlugin.ccppFile[dloopCounter]);
+                    component.SetAttribute(StringLookup.ata(19168), 0);
                     if (CdataPlugin.ccppRotation[dloopCounter] == 0)
                     {
-                        ccccomponent.SetAttribute(StringLookup.ata(19161), 0.0);
+                        component.SetAttribute(StringLookup.ata(19161), 0.0);
                     }
                     else if (CdataPlugin.ccppRotation[dloopCounter] == 1)
                     {
-                        ccccomponent.SetAttribute(StringLookup.ata(19161), 90.0);
+                        component.SetAttribute(StringLookup.ata(19161), 90.0);
                     }
                     else if (CdataPlugin.ccppRotation[dloopCounter] == 2)
                     {
-                        ccccomponent.SetAttribute(StringLookup.ata(19161), 180.0);
+                        component.SetAttribute(StringLookup.ata(19161), 180.0);
                     }
                     else if (CdataPlugin.ccppRotation[dloopCounter] == 3)
                     {
-                        ccccomponent.SetAttribute(StringLookup.ata(19161), 270.0);
+                        component.SetAttribute(StringLookup.ata(19161), 270.0);
                     }
-                    ccccomponent.SetComponentInput(cmgivin);
-                    if (!ccccomponent.Insert())
+                    component.SetComponentInput(input);
+                    if (!component.Insert())
                     {
-                        Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(19147)) + ccccomponent.Name);
+                        Operation.DisplayPrompt(cdgLoc.GetText(StringLookup.ata(19147)) + component.Name);
                     }
                     else
                     {
                         // The three lists stay index-aligned. Only successfully inserted
                         // components are added.
-                        dcomponents.Add(ccccomponent);
+                        dcomponents.Add(component);
                         connectionTypes.Add(CdataPlugin.ccppConnection[dloopCounter]);
                         targetParts.Add(cBeam2);
                     }
@@ -1867,25 +1867,25 @@ internal class SlabConnectionBuilder
             }
             if (CdataPlugin.ccpsVer[dloopCounter] != 0)
             {
-                Point cpointccps = new Point();
+                Point verticalPoint = new Point();
                 double dVerRot = CdataPlugin.ccpsCbVerRot[dloopCounter];
-                CalculateLocationOfVertLine(aFirst, aSecondPart, ref cpointccps, dVerRot, CdataPlugin.ccpsVer[dloopCounter]);
-                setpln.Begin(cpointccps, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+                CalculateLocationOfVertLine(aFirst, aSecondPart, ref verticalPoint, dVerRot, CdataPlugin.ccpsVer[dloopCounter]);
+                setpln.Begin(verticalPoint, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
             }
             List<Point> dcpointccpsList = new List<Point>();
-            Solid dcssecs = aSecondPart.GetSolid();
+            Solid secondSolid = aSecondPart.GetSolid();
             double dDistanceTemp = 0;
             if (CdataPlugin.ccpsPos[dloopCounter] == 0)
             {
-                dDistanceTemp = dcssecs.MinimumPoint.Y - CdataPlugin.ccpsHOffset[dloopCounter];
+                dDistanceTemp = secondSolid.MinimumPoint.Y - CdataPlugin.ccpsHOffset[dloopCounter];
             }
             else if (CdataPlugin.ccpsPos[dloopCounter] == 1)
             {
-                dDistanceTemp = (dcssecs.MaximumPoint.Y + dcssecs.MinimumPoint.Y) / 2 - CdataPlugin.ccpsHOffset[dloopCounter];
+                dDistanceTemp = (secondSolid.MaximumPoint.Y + secondSolid.MinimumPoint.Y) / 2 - CdataPlugin.ccpsHOffset[dloopCounter];
             }
             else
             {
-                dDistanceTemp = dcssecs.MaximumPoint.Y - CdataPlugin.ccpsHOffset[dloopCounter];
+                dDistanceTemp = secondSolid.MaximumPoint.Y - CdataPlugin.ccpsHOffset[dloopCounter];
             }
             Vector cvDirection = null;
             CalculateLocationDetail(aFirst, aSecondPart, CdataPlugin.ccpsDirection[dloopCounter], ref cvDirection);
@@ -2307,8 +2307,8 @@ internal class SlabConnectionBuilder
                 contourA.AddRange(upperCorners);
                 upperCorners.Reverse();
                 contourB.AddRange(upperCorners);
-                double areaA = ComputeSignedArea(ref contourA);
-                double areaB = ComputeSignedArea(ref contourB);
+                double areaA = ComputeArea(ref contourA);
+                double areaB = ComputeArea(ref contourB);
                 if (areaA > areaB)
                 {
                     CutWithContour(contourA, aSecond, topHeight, extraDepth);
@@ -2384,8 +2384,8 @@ internal class SlabConnectionBuilder
             contourA.AddRange(upperCorners);
             upperCorners.Reverse();
             contourB.AddRange(upperCorners);
-            double areaA = ComputeSignedArea(ref contourA);
-            double areaB = ComputeSignedArea(ref contourB);
+            double areaA = ComputeArea(ref contourA);
+            double areaB = ComputeArea(ref contourB);
             if (areaA > areaB)
             {
                 CutWithContour(contourA, aSecond, bottomHeight, extraDepth);
@@ -3191,11 +3191,11 @@ internal class SlabConnectionBuilder
     }
 
     //-----------------------------------------------------------------------------
-    // FUNCTION NAME: ComputeSignedArea
+    // FUNCTION NAME: ComputeArea
     // PARAMETER LIST: list of points (XZ polygon)
     // RETURN VALUE: area of the polygon
     //-----------------------------------------------------------------------------
-    public double ComputeSignedArea(ref ArrayList aList)
+    public double ComputeArea(ref ArrayList aList)
     {
         double dblArea = 0;
         for (int i = 0; i < aList.Count; i++)
