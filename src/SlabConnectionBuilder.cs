@@ -987,8 +987,8 @@ internal class SlabConnectionBuilder
 
         Vector cvNormal = null;
         CalculateLocationDetail(awall, aSecond, 2, ref cvNormal);
-        Vector cvCenconLine = null;
-        CalculateLocationDetail(awall, aSecond, 7, ref cvCenconLine);
+        Vector cvCentreLine = null;
+        CalculateLocationDetail(awall, aSecond, 7, ref cvCentreLine);
         awall.Select();
         Solid solid = awall.GetSolid();
         double dMin = Distance.PointToPoint(new Point(0, 0, 0), solid.MinimumPoint);
@@ -998,37 +998,37 @@ internal class SlabConnectionBuilder
         {
             dExtent = dMax;
         }
-        Line dcwallcent = new Line(new Point(0, 0, 0), new Point(cvCenconLine));
+        Line wallCentreLine = new Line(new Point(0, 0, 0), new Point(cvCentreLine));
 
         SetPlane cpl_set_plane = new SetPlane(CplCurrentModel);
         CoordinateSystem csFirst = awall.GetCoordinateSystem();
         cpl_set_plane.Begin(csFirst.Origin, csFirst.AxisX, csFirst.AxisY);
         awall.Select();
         solid = awall.GetSolid();
-        Point dcpointA = solid.MinimumPoint;
-        Point dcpointA2 = solid.MaximumPoint;
-        Point dcpointA3 = solid.MinimumPoint;
-        dcpointA3.X = dcpointA3.X + 100;
-        Point dcpointA4 = solid.MaximumPoint;
-        dcpointA4.X = dcpointA4.X + 100;
-        cpl_set_plane.AddPoints(new Point[] { dcpointA });
-        cpl_set_plane.AddPoints(new Point[] { dcpointA2 });
-        cpl_set_plane.AddPoints(new Point[] { dcpointA3 });
-        cpl_set_plane.AddPoints(new Point[] { dcpointA4 });
+        Point minCorner = solid.MinimumPoint;
+        Point maxCorner = solid.MaximumPoint;
+        Point minCornerX = solid.MinimumPoint;
+        minCornerX.X = minCornerX.X + 100;
+        Point maxCornerX = solid.MaximumPoint;
+        maxCornerX.X = maxCornerX.X + 100;
+        cpl_set_plane.AddPoints(new Point[] { minCorner });
+        cpl_set_plane.AddPoints(new Point[] { maxCorner });
+        cpl_set_plane.AddPoints(new Point[] { minCornerX });
+        cpl_set_plane.AddPoints(new Point[] { maxCornerX });
         cpl_set_plane.End();
-        Point dcpw1ctAP1 = new Point(dcpointA3.X, dcpointA3.Y + 100, dcpointA3.Z);
-        Point dcpw1ctAP2 = new Point(dcpointA4.X, dcpointA4.Y + 100, dcpointA4.Z);
-        Vector vector = new Vector(dcpointA3 - dcpointA);
-        Vector vector2 = new Vector(dcpw1ctAP1 - dcpointA);
-        Vector vector3 = new Vector(dcpointA4 - dcpointA2);
-        Vector vector4 = new Vector(dcpw1ctAP2 - dcpointA2);
-        GeometricPlane geometricPlaneExport = new GeometricPlane(dcpointA, vector, vector2);
-        GeometricPlane geometricPlaneExport2 = new GeometricPlane(dcpointA2, vector3, vector4);
+        Point minCornerXY = new Point(minCornerX.X, minCornerX.Y + 100, minCornerX.Z);
+        Point maxCornerXY = new Point(maxCornerX.X, maxCornerX.Y + 100, maxCornerX.Z);
+        Vector vector = new Vector(minCornerX - minCorner);
+        Vector vector2 = new Vector(minCornerXY - minCorner);
+        Vector vector3 = new Vector(maxCornerX - maxCorner);
+        Vector vector4 = new Vector(maxCornerXY - maxCorner);
+        GeometricPlane planeMin = new GeometricPlane(minCorner, vector, vector2);
+        GeometricPlane planeMax = new GeometricPlane(maxCorner, vector3, vector4);
         // The vertical probe line spans the largest corner distance in both directions, so it
         // reaches both face planes.
-        Line lineExport = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
-        Point pointLow = Intersection.LineToPlane(lineExport, geometricPlaneExport2);
-        Point pointHigh = Intersection.LineToPlane(lineExport, geometricPlaneExport);
+        Line probeLine = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
+        Point pointLow = Intersection.LineToPlane(probeLine, planeMax);
+        Point pointHigh = Intersection.LineToPlane(probeLine, planeMin);
         // After the swap, pointHigh is the higher crossing and pointLow the lower.
         if (pointLow.Z > pointHigh.Z)
         {
@@ -1037,49 +1037,49 @@ internal class SlabConnectionBuilder
             pointLow = new Point(temp);
         }
 
-        Vector vectorNORMAL1 = new Vector(new Point(100, 0, 0) - new Point(0, 0, 0));
-        Vector vectorNORMAL2 = new Vector(new Point(0, 100, 0) - new Point(0, 0, 0));
+        Vector planeAxisX = new Vector(new Point(100, 0, 0) - new Point(0, 0, 0));
+        Vector planeAxisY = new Vector(new Point(0, 100, 0) - new Point(0, 0, 0));
         double originX = 0;
         double originZ = 0;
         // The offset vector is scaled to the joint distance before it is subtracted.
         cvNormal.Normalize(jointDistance);
-        GeometricPlane geometricplaneNORMAL;
-        Point center1;
+        GeometricPlane offsetPlane;
+        Point centrePoint;
         switch (jointPosition)
         {
             case 0:
-                geometricplaneNORMAL = new GeometricPlane(new Point(pointLow.X - cvNormal.X, 0, pointLow.Z - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
-                center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                originX = center1.X;
-                originZ = center1.Z;
+                offsetPlane = new GeometricPlane(new Point(pointLow.X - cvNormal.X, 0, pointLow.Z - cvNormal.Z), planeAxisX, planeAxisY);
+                centrePoint = Intersection.LineToPlane(wallCentreLine, offsetPlane);
+                originX = centrePoint.X;
+                originZ = centrePoint.Z;
                 break;
             case 1:
                 originX = pointLow.X - cvNormal.X;
                 originZ = pointLow.Z - cvNormal.Z;
                 break;
             case 2:
-                geometricplaneNORMAL = new GeometricPlane(new Point((pointLow.X + pointHigh.X) / 2 - cvNormal.X, 0, (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
-                center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                originX = center1.X;
-                originZ = center1.Z;
+                offsetPlane = new GeometricPlane(new Point((pointLow.X + pointHigh.X) / 2 - cvNormal.X, 0, (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z), planeAxisX, planeAxisY);
+                centrePoint = Intersection.LineToPlane(wallCentreLine, offsetPlane);
+                originX = centrePoint.X;
+                originZ = centrePoint.Z;
                 break;
             case 3:
                 originX = (pointLow.X + pointHigh.X) / 2 - cvNormal.X;
                 originZ = (pointLow.Z + pointHigh.Z) / 2 - cvNormal.Z;
                 break;
             case 4:
-                geometricplaneNORMAL = new GeometricPlane(new Point(pointHigh.X - cvNormal.X, 0, pointHigh.Z - cvNormal.Z), vectorNORMAL1, vectorNORMAL2);
-                center1 = Intersection.LineToPlane(dcwallcent, geometricplaneNORMAL);
-                originX = center1.X;
-                originZ = center1.Z;
+                offsetPlane = new GeometricPlane(new Point(pointHigh.X - cvNormal.X, 0, pointHigh.Z - cvNormal.Z), planeAxisX, planeAxisY);
+                centrePoint = Intersection.LineToPlane(wallCentreLine, offsetPlane);
+                originX = centrePoint.X;
+                originZ = centrePoint.Z;
                 break;
             case 5:
                 originX = pointHigh.X - cvNormal.X;
                 originZ = pointHigh.Z - cvNormal.Z;
                 break;
         }
-        TransformationPlane csetp = new TransformationPlane(new Point(originX, 0, originZ), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
-        CplCurrentModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(csetp);
+        TransformationPlane jointPlane = new TransformationPlane(new Point(originX, 0, originZ), new Vector(1000, 0, 0), new Vector(0, 1000, 0));
+        CplCurrentModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(jointPlane);
         if (CdataPlugin.distriSwitch != 1)
         {
             return;
@@ -1334,24 +1334,24 @@ internal class SlabConnectionBuilder
         cplSetPlane.Begin(csFirst.Origin, csFirst.AxisX, csFirst.AxisY);
         aFirst.Select();
         solid = aFirst.GetSolid();
-        Point dcpointA = solid.MinimumPoint;
-        Point dcpointA2 = solid.MaximumPoint;
-        Point dcpointA3 = solid.MinimumPoint;
-        dcpointA3.X = dcpointA3.X + 100;
-        Point dcpointA4 = solid.MaximumPoint;
-        dcpointA4.X = dcpointA4.X + 100;
-        cplSetPlane.AddPoints(new Point[] { dcpointA });
-        cplSetPlane.AddPoints(new Point[] { dcpointA2 });
-        cplSetPlane.AddPoints(new Point[] { dcpointA3 });
-        cplSetPlane.AddPoints(new Point[] { dcpointA4 });
+        Point minCorner = solid.MinimumPoint;
+        Point maxCorner = solid.MaximumPoint;
+        Point minCornerX = solid.MinimumPoint;
+        minCornerX.X = minCornerX.X + 100;
+        Point maxCornerX = solid.MaximumPoint;
+        maxCornerX.X = maxCornerX.X + 100;
+        cplSetPlane.AddPoints(new Point[] { minCorner });
+        cplSetPlane.AddPoints(new Point[] { maxCorner });
+        cplSetPlane.AddPoints(new Point[] { minCornerX });
+        cplSetPlane.AddPoints(new Point[] { maxCornerX });
         cplSetPlane.End();
-        Point dcpw1ctAP1 = new Point(dcpointA3.X, dcpointA3.Y + 100, dcpointA3.Z);
-        Point dcpw1ctAP2 = new Point(dcpointA4.X, dcpointA4.Y + 100, dcpointA4.Z);
-        GeometricPlane planeMin = new GeometricPlane(dcpointA, new Vector(dcpointA3 - dcpointA), new Vector(dcpw1ctAP1 - dcpointA));
-        GeometricPlane planeMax = new GeometricPlane(dcpointA2, new Vector(dcpointA4 - dcpointA2), new Vector(dcpw1ctAP2 - dcpointA2));
-        Line lineExport = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
-        Point pointLow = Intersection.LineToPlane(lineExport, planeMax);
-        Point pointHigh = Intersection.LineToPlane(lineExport, planeMin);
+        Point minCornerXY = new Point(minCornerX.X, minCornerX.Y + 100, minCornerX.Z);
+        Point maxCornerXY = new Point(maxCornerX.X, maxCornerX.Y + 100, maxCornerX.Z);
+        GeometricPlane planeMin = new GeometricPlane(minCorner, new Vector(minCornerX - minCorner), new Vector(minCornerXY - minCorner));
+        GeometricPlane planeMax = new GeometricPlane(maxCorner, new Vector(maxCornerX - maxCorner), new Vector(maxCornerXY - maxCorner));
+        Line probeLine = new Line(new Point(0, 0, dExtent), new Point(0, 0, -dExtent));
+        Point pointLow = Intersection.LineToPlane(probeLine, planeMax);
+        Point pointHigh = Intersection.LineToPlane(probeLine, planeMin);
         // After the swap, pointHigh is the higher crossing and pointLow the lower. Vertical 1
         // offsets from the lower one, 3 from the higher one.
         if (pointLow.Z > pointHigh.Z)
