@@ -111,7 +111,7 @@ internal class SlabConnectionBuilder
     private void AdjustTopOffset(Beam aFirst, Part aSecondPart, CoordinateSystem aCoordSys)
     {
         bool dblIsPartFlipped = IsPartFlipped(aSecondPart);
-        Solid dslSolid = aFirst.GetSolid();
+        Solid wallSolid = aFirst.GetSolid();
 
         int top_offset_selection = CdataPlugin.topOffsetSystem;
         // Systems 0–2 put the origin on the wall's lower or upper face plus the offset. Systems
@@ -121,12 +121,12 @@ internal class SlabConnectionBuilder
         {
             if (dblIsPartFlipped)
             {
-                aCoordSys.Origin.Z += dslSolid.MinimumPoint.Z;
+                aCoordSys.Origin.Z += wallSolid.MinimumPoint.Z;
                 aCoordSys.Origin.Z -= CdataPlugin.topOffsetVal;
             }
             else
             {
-                aCoordSys.Origin.Z += dslSolid.MaximumPoint.Z;
+                aCoordSys.Origin.Z += wallSolid.MaximumPoint.Z;
                 aCoordSys.Origin.Z += CdataPlugin.topOffsetVal;
             }
             return;
@@ -149,12 +149,12 @@ internal class SlabConnectionBuilder
         }
         if (dblIsPartFlipped)
         {
-            aCoordSys.Origin.Z += dslSolid.MaximumPoint.Z;
+            aCoordSys.Origin.Z += wallSolid.MaximumPoint.Z;
             aCoordSys.Origin.Z -= CdataPlugin.topOffsetVal;
         }
         else
         {
-            aCoordSys.Origin.Z += dslSolid.MinimumPoint.Z;
+            aCoordSys.Origin.Z += wallSolid.MinimumPoint.Z;
             aCoordSys.Origin.Z += CdataPlugin.topOffsetVal;
         }
     }
@@ -1118,7 +1118,7 @@ internal class SlabConnectionBuilder
                     setPlane.Begin(verticalPoint, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
                 }
                 // Value 0 attaches to the wall. Any other value attaches to the second part.
-                Part cBeam2 = CdataPlugin.ccpdConTo[dloopCounter] == 0 ? aFirst : aSecondPart;
+                Part targetPart = CdataPlugin.ccpdConTo[dloopCounter] == 0 ? aFirst : aSecondPart;
                 List<Point> dcpointccpdList = new List<Point>();
                 aFirst.Select();
                 Solid wallSolid = aFirst.GetSolid();
@@ -1182,7 +1182,7 @@ internal class SlabConnectionBuilder
                     // a detail.
                     if (CdataPlugin.ccpdName[dloopCounter] == StringLookup.ata(19046))
                     {
-                        PlaceComponent(CdataPlugin.ccpdFile[dloopCounter], CdataPlugin.ccpdHOffset[dloopCounter], cBeam2, CdataPlugin.ccpdCbVerRot[dloopCounter], CdataPlugin.ccpdName[dloopCounter]);
+                        PlaceComponent(CdataPlugin.ccpdFile[dloopCounter], CdataPlugin.ccpdHOffset[dloopCounter], targetPart, CdataPlugin.ccpdCbVerRot[dloopCounter], CdataPlugin.ccpdName[dloopCounter]);
                     }
                     else
                     {
@@ -1193,7 +1193,7 @@ internal class SlabConnectionBuilder
                         detail.PositionType = PositionTypeEnum.MIDDLE_PLANE;
                         detail.UpVector = upVector;
                         detail.AutoDirectionType = AutoDirectionTypeEnum.AUTODIR_NA;
-                        detail.SetPrimaryObject(cBeam2);
+                        detail.SetPrimaryObject(targetPart);
                         detail.SetReferencePoint(new Point(0, 0, 0));
                         aSecondPart.Select();
                         Solid secondSolid = aSecondPart.GetSolid();
@@ -1253,7 +1253,7 @@ internal class SlabConnectionBuilder
     // FUNCTION NAME: PlaceComponent
     //  - inserts a component with a polygon input
     //-----------------------------------------------------------------------------
-    private void PlaceComponent(string path, double dist, Part cBeam, double rotation, string name)
+    private void PlaceComponent(string path, double dist, Part aPart, double rotation, string name)
     {
         List<ComponentItem> catalogComponents = GetCatalogComponents();
         ComponentInput input = new ComponentInput();
@@ -1261,7 +1261,7 @@ internal class SlabConnectionBuilder
         Point polygonPoint = new Point(dist, rotation);
         Polygon polygon = new Polygon();
         polygon.Points.Add(polygonPoint);
-        input.AddInputObject(cBeam);
+        input.AddInputObject(aPart);
         input.AddInputPolygon(polygon);
         Component component = new Component(input);
         component.Name = name;
@@ -1730,7 +1730,7 @@ internal class SlabConnectionBuilder
                     setpln.Begin(verticalPoint, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
                 }
                 // The "as Beam" cast gives null when the second part is not a Beam.
-                Beam cBeam2 = CdataPlugin.ccppConTo[dloopCounter] == 0 ? aFirst : aSecondPart as Beam;
+                Beam targetPart = CdataPlugin.ccppConTo[dloopCounter] == 0 ? aFirst : aSecondPart as Beam;
                 List<Point> dcpointccpdList = new List<Point>();
                 Solid secondSolid = aSecondPart.GetSolid();
                 double dDistanceTemp = 0;
@@ -1819,7 +1819,7 @@ internal class SlabConnectionBuilder
                         // components are added.
                         dcomponents.Add(component);
                         connectionTypes.Add(CdataPlugin.ccppConnection[dloopCounter]);
-                        targetParts.Add(cBeam2);
+                        targetParts.Add(targetPart);
                     }
                 }
                 if (CdataPlugin.ccppVer[dloopCounter] != 0)
