@@ -857,9 +857,9 @@ namespace pelnovel
                     if (index + 1 < points.Count && Compare.GT(Math.Abs(this.BendingYAngles[index]), 90))
                     {
                         Point lastFixPoint = new Point(points[index + 1]);
-                        double fixDiameterExt = (double)this.Geometry.BendingRadiuses[index - 1] + (this.Geometry.Diameter / 2d);
+                        double axisRadius = (double)this.Geometry.BendingRadiuses[index - 1] + (this.Geometry.Diameter / 2d);
 
-                        var bentLinePoints = GetBentPointsOnTwoSegment(p2, p1, lastFixPoint, fixDiameterExt);
+                        var bentLinePoints = GetBentPointsOnTwoSegment(p2, p1, lastFixPoint, axisRadius);
                         Point cornerFixStartPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bentLinePoints[1], p1, p2, true);
                         Point cornerFixEndPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bentLinePoints[2], p1, p2, true);
 
@@ -878,9 +878,9 @@ namespace pelnovel
                     if (index > 1 && Compare.GT(Math.Abs(this.BendingYAngles[index - 1]), 90))
                     {
                         Point lastFixPoint = new Point(points[index - 2]);
-                        double fixDiameterExt = (double)this.Geometry.BendingRadiuses[index - 2] + (this.Geometry.Diameter / 2d);
+                        double axisRadius = (double)this.Geometry.BendingRadiuses[index - 2] + (this.Geometry.Diameter / 2d);
 
-                        var bentLinePoints = GetBentPointsOnTwoSegment(p1, p2, lastFixPoint, fixDiameterExt);
+                        var bentLinePoints = GetBentPointsOnTwoSegment(p1, p2, lastFixPoint, axisRadius);
                         Point cornerFixStartPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bentLinePoints[1], p2, p1, true);
                         Point cornerFixEndPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bentLinePoints[2], p2, p1, true);
 
@@ -952,8 +952,8 @@ namespace pelnovel
                 Point firstPoint = new Point(geometryPoints[i - 1]);
                 Point secondPoint = new Point(geometryPoints[i]);
 
-                Vector vecDiameter = new Vector(secondPoint - firstPoint);
-                vecDiameter.Normalize();
+                Vector segmentDirection = new Vector(secondPoint - firstPoint);
+                segmentDirection.Normalize();
 
                 double endBendAngle = ((this.BendingYAngles.Count > i) ? this.BendingYAngles[i] : this.BendingYAngles[0]);
                 double startBendAngle = ((this.BendingYAngles.Count > i - 1) ? this.BendingYAngles[i - 1] : this.BendingYAngles[0]);
@@ -961,9 +961,9 @@ namespace pelnovel
                 // end update
                 if (i + 1 < geometryPoints.Count && Compare.GT(Math.Abs(endBendAngle), 90))
                 {
-                    Point nextPointDiameter = new Point(geometryPoints[i + 1]);
-                    double diameterCorner = (double)rebarGeometryNoHooks.BendingRadiuses[i - 1] + (rebarGeometryNoHooks.Diameter / 2d);
-                    List<Point> bendingPoints = GetBentPointsOnTwoSegment(secondPoint, firstPoint, nextPointDiameter, diameterCorner);
+                    Point nextPoint = new Point(geometryPoints[i + 1]);
+                    double axisRadius = (double)rebarGeometryNoHooks.BendingRadiuses[i - 1] + (rebarGeometryNoHooks.Diameter / 2d);
+                    List<Point> bendingPoints = GetBentPointsOnTwoSegment(secondPoint, firstPoint, nextPoint, axisRadius);
                     Point closestPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bendingPoints[1], firstPoint, secondPoint, true);
                     Point closestPoint2 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bendingPoints[2], firstPoint, secondPoint, true);
                     if (Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(closestPoint1, bendingPoints[1]), Geo.GetDistanceBeetveenTwoPoints3D(closestPoint2, bendingPoints[2])))
@@ -981,8 +981,8 @@ namespace pelnovel
                 // that angle is 45°, so the shift is d / 2.
                 if (i + 1 < geometryPoints.Count && Compare.LT(Math.Abs(endBendAngle), 90) && Compare.GT(Math.Abs(endBendAngle), 0))
                 {
-                    Point nextPointDiameter = new Point(geometryPoints[i + 1]);
-                    Vector vecDiameter1 = new Vector(nextPointDiameter - secondPoint);
+                    Point nextPoint = new Point(geometryPoints[i + 1]);
+                    Vector vecDiameter1 = new Vector(nextPoint - secondPoint);
                     vecDiameter1.Normalize();
                     Vector vecDiameter2 = new Vector(firstPoint - secondPoint);
                     vecDiameter2.Normalize();
@@ -993,19 +993,19 @@ namespace pelnovel
                     double angle = Geo.GetAngle3D(secondPoint, secondPoint + vecDiameter2, secondPoint + vecDiameterNormal);
                     double cornerDiameterValue = (diameter / 2d / Math.Tan(angle));
 
-                    secondPoint = secondPoint + (vecDiameter * cornerDiameterValue);
+                    secondPoint = secondPoint + (segmentDirection * cornerDiameterValue);
                 }
                 else if (i < geometryPoints.Count - 1)
                 {
-                    secondPoint = secondPoint + (vecDiameter * (diameter / 2d));
+                    secondPoint = secondPoint + (segmentDirection * (diameter / 2d));
                 }
 
                 // start update
                 if (i > 1 && Compare.GT(Math.Abs(startBendAngle), 90))
                 {
-                    Point previousPointDiameter = new Point(geometryPoints[i - 2]);
-                    double diameterCorner = (double)rebarGeometryNoHooks.BendingRadiuses[i - 2] + (rebarGeometryNoHooks.Diameter / 2d);
-                    List<Point> bendingPoints = GetBentPointsOnTwoSegment(firstPoint, secondPoint, previousPointDiameter, diameterCorner);
+                    Point previousPoint = new Point(geometryPoints[i - 2]);
+                    double axisRadius = (double)rebarGeometryNoHooks.BendingRadiuses[i - 2] + (rebarGeometryNoHooks.Diameter / 2d);
+                    List<Point> bendingPoints = GetBentPointsOnTwoSegment(firstPoint, secondPoint, previousPoint, axisRadius);
                     Point closestPoint1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bendingPoints[1], secondPoint, firstPoint, true);
                     Point closestPoint2 = Geo.GetClosestPointBetweenPointAndLineSegment3D(bendingPoints[2], secondPoint, firstPoint, true);
                     if (Compare.GT(Geo.GetDistanceBeetveenTwoPoints3D(closestPoint1, bendingPoints[1]), Geo.GetDistanceBeetveenTwoPoints3D(closestPoint2, bendingPoints[2])))
@@ -1021,8 +1021,8 @@ namespace pelnovel
                 // Mirror of the end update for the segment start.
                 if (i > 1 && Compare.LT(Math.Abs(startBendAngle), 90) && Compare.GT(Math.Abs(startBendAngle), 0))
                 {
-                    Point previousPointDiameter = new Point(geometryPoints[i - 2]);
-                    Vector vecDiameter1 = new Vector(previousPointDiameter - firstPoint);
+                    Point previousPoint = new Point(geometryPoints[i - 2]);
+                    Vector vecDiameter1 = new Vector(previousPoint - firstPoint);
                     vecDiameter1.Normalize();
                     Vector vecDiameter2 = new Vector(secondPoint - firstPoint);
                     vecDiameter2.Normalize();
@@ -1033,11 +1033,11 @@ namespace pelnovel
                     double angle = Geo.GetAngle3D(firstPoint, firstPoint + vecDiameter2, firstPoint + vecDiameterNormal);
                     double cornerDiameterValue = (diameter / 2d / Math.Tan(angle));
 
-                    firstPoint = firstPoint - (vecDiameter * cornerDiameterValue);
+                    firstPoint = firstPoint - (segmentDirection * cornerDiameterValue);
                 }
                 else if (i != 1)
                 {
-                    firstPoint = firstPoint - (vecDiameter * (diameter / 2d));
+                    firstPoint = firstPoint - (segmentDirection * (diameter / 2d));
                 }
 
                 double lengthValue = Tekla.Structures.Geometry3d.Distance.PointToPoint(firstPoint, secondPoint);
