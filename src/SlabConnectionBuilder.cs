@@ -110,7 +110,7 @@ internal class SlabConnectionBuilder
     //-----------------------------------------------------------------------------
     private void AdjustTopOffset(Beam aFirst, Part aSecondPart, CoordinateSystem aCoordSys)
     {
-        bool dblIsPartFlipped = IsPartFlipped(aSecondPart);
+        bool isFlipped = IsPartFlipped(aSecondPart);
         Solid wallSolid = aFirst.GetSolid();
 
         int top_offset_selection = CdataPlugin.topOffsetSystem;
@@ -119,7 +119,7 @@ internal class SlabConnectionBuilder
         // value leaves the origin unchanged.
         if (top_offset_selection == 0 || top_offset_selection == 1 || top_offset_selection == 2)
         {
-            if (dblIsPartFlipped)
+            if (isFlipped)
             {
                 aCoordSys.Origin.Z += wallSolid.MinimumPoint.Z;
                 aCoordSys.Origin.Z -= CdataPlugin.topOffsetVal;
@@ -133,7 +133,7 @@ internal class SlabConnectionBuilder
         }
         if (top_offset_selection == 3 || top_offset_selection == 4 || top_offset_selection == 5 || top_offset_selection == 9)
         {
-            if (dblIsPartFlipped)
+            if (isFlipped)
             {
                 aCoordSys.Origin.Z -= CdataPlugin.topOffsetVal;
             }
@@ -147,7 +147,7 @@ internal class SlabConnectionBuilder
         {
             return;
         }
-        if (dblIsPartFlipped)
+        if (isFlipped)
         {
             aCoordSys.Origin.Z += wallSolid.MaximumPoint.Z;
             aCoordSys.Origin.Z -= CdataPlugin.topOffsetVal;
