@@ -1119,7 +1119,7 @@ internal class SlabConnectionBuilder
                 }
                 // Value 0 attaches to the wall. Any other value attaches to the second part.
                 Part targetPart = CdataPlugin.ccpdConTo[dloopCounter] == 0 ? aFirst : aSecondPart;
-                List<Point> dcpointccpdList = new List<Point>();
+                List<Point> rowPositions = new List<Point>();
                 aFirst.Select();
                 Solid wallSolid = aFirst.GetSolid();
 
@@ -1129,36 +1129,36 @@ internal class SlabConnectionBuilder
                 {
                     for (int i = 0; i < CdblPointList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblPointList[i].X, 0, 0));
+                        rowPositions.Add(new Point(CdblPointList[i].X, 0, 0));
                     }
                 }
                 else if (CdataPlugin.ccpdCreatePos[dloopCounter] == 2) //middle
                 {
-                    dcpointccpdList.Add(new Point(CdblInterPoint.X, 0, 0));
+                    rowPositions.Add(new Point(CdblInterPoint.X, 0, 0));
                 }
                 else if (CdataPlugin.ccpdCreatePos[dloopCounter] == 3)
                 {
                     for (int i = 0; i < CdblEndList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblEndList[i].X, 0, 0));
+                        rowPositions.Add(new Point(CdblEndList[i].X, 0, 0));
                     }
                 }
                 else if (CdataPlugin.ccpdCreatePos[dloopCounter] == 5) //from list 1
                 {
-                    dcpointccpdList.AddRange(CdblFreeList1);
+                    rowPositions.AddRange(CdblFreeList1);
                 }
                 else if (CdataPlugin.ccpdCreatePos[dloopCounter] == 6) //from list 2
                 {
-                    dcpointccpdList.AddRange(CdblFreeList2);
+                    rowPositions.AddRange(CdblFreeList2);
                 }
                 else
                 {
                     for (int i = 0; i < CdblInnerList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblInnerList[i].X, 0, 0));
+                        rowPositions.Add(new Point(CdblInnerList[i].X, 0, 0));
                     }
                 }
-                for (int iCurrent = 0; iCurrent < dcpointccpdList.Count; iCurrent++)
+                for (int iCurrent = 0; iCurrent < rowPositions.Count; iCurrent++)
                 {
                     WorkPlaneHandler workPlaneHandler = CplCurrentModel.GetWorkPlaneHandler();
                     TransformationPlane savedPlane = workPlaneHandler.GetCurrentTransformationPlane();
@@ -1167,7 +1167,7 @@ internal class SlabConnectionBuilder
                     if (CdataPlugin.ccpdConTo[dloopCounter] == 0)
                     {
                         //localy oriented
-                        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(dcpointccpdList[iCurrent].X, (wallSolid.MaximumPoint.Y + wallSolid.MinimumPoint.Y) / 2, (wallSolid.MaximumPoint.Z + wallSolid.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
+                        workPlaneHandler.SetCurrentTransformationPlane(new TransformationPlane(new Point(rowPositions[iCurrent].X, (wallSolid.MaximumPoint.Y + wallSolid.MinimumPoint.Y) / 2, (wallSolid.MaximumPoint.Z + wallSolid.MinimumPoint.Z) / 2), new Vector(1000, 0, 0), new Vector(0, 1000, 0)));
                     }
 
                     Vector upVector = new Vector(0, 1000, 0);
@@ -1214,7 +1214,7 @@ internal class SlabConnectionBuilder
                         // itself. Details on the wall take the offset Y and the marker's Z.
                         if (CdataPlugin.ccpdConTo[dloopCounter] == 1)
                         {
-                            detail.SetAttribute(StringLookup.ata(19016), dcpointccpdList[iCurrent].Y);
+                            detail.SetAttribute(StringLookup.ata(19016), rowPositions[iCurrent].Y);
                         }
                         else
                         {
@@ -1222,7 +1222,7 @@ internal class SlabConnectionBuilder
                         }
                         if (CdataPlugin.ccpdConTo[dloopCounter] == 1)
                         {
-                            detail.SetAttribute(StringLookup.ata(19000), dcpointccpdList[iCurrent].X);
+                            detail.SetAttribute(StringLookup.ata(19000), rowPositions[iCurrent].X);
                         }
                         else
                         {
@@ -1731,7 +1731,7 @@ internal class SlabConnectionBuilder
                 }
                 // The "as Beam" cast gives null when the second part is not a Beam.
                 Beam targetPart = CdataPlugin.ccppConTo[dloopCounter] == 0 ? aFirst : aSecondPart as Beam;
-                List<Point> dcpointccpdList = new List<Point>();
+                List<Point> rowPositions = new List<Point>();
                 Solid secondSolid = aSecondPart.GetSolid();
                 double dDistanceTemp = 0;
                 if (CdataPlugin.ccppPos[dloopCounter] == 0)
@@ -1753,40 +1753,40 @@ internal class SlabConnectionBuilder
                 {
                     for (int i = 0; i < CdblPointList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblPointList[i].X, dDistanceTemp, 0));
+                        rowPositions.Add(new Point(CdblPointList[i].X, dDistanceTemp, 0));
                     }
                 }
                 else if (CdataPlugin.ccppCreatePos[dloopCounter] == 2) //middle
                 {
-                    dcpointccpdList.Add(new Point(CdblInterPoint.X, dDistanceTemp, 0));
+                    rowPositions.Add(new Point(CdblInterPoint.X, dDistanceTemp, 0));
                 }
                 else if (CdataPlugin.ccppCreatePos[dloopCounter] == 3)
                 {
                     for (int i = 0; i < CdblEndList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblEndList[i].X, dDistanceTemp, 0));
+                        rowPositions.Add(new Point(CdblEndList[i].X, dDistanceTemp, 0));
                     }
                 }
                 else if (CdataPlugin.ccppCreatePos[dloopCounter] == 5) //from list 1
                 {
-                    dcpointccpdList.AddRange(CdblFreeList1);
+                    rowPositions.AddRange(CdblFreeList1);
                 }
                 else if (CdataPlugin.ccppCreatePos[dloopCounter] == 6) //from list 2
                 {
-                    dcpointccpdList.AddRange(CdblFreeList2);
+                    rowPositions.AddRange(CdblFreeList2);
                 }
                 else
                 {
                     for (int i = 0; i < CdblInnerList.Count; i++)
                     {
-                        dcpointccpdList.Add(new Point(CdblInnerList[i].X, dDistanceTemp, 0));
+                        rowPositions.Add(new Point(CdblInnerList[i].X, dDistanceTemp, 0));
                     }
                 }
-                for (int iCurrent = 0; iCurrent < dcpointccpdList.Count; iCurrent++)
+                for (int iCurrent = 0; iCurrent < rowPositions.Count; iCurrent++)
                 {
                     ComponentInput input = new ComponentInput();
-                    input.AddOneInputPosition(dcpointccpdList[iCurrent]);
-                    input.AddOneInputPosition(dcpointccpdList[iCurrent] + cvDirection);
+                    input.AddOneInputPosition(rowPositions[iCurrent]);
+                    input.AddOneInputPosition(rowPositions[iCurrent] + cvDirection);
                     Component component = new Component();
                     component.Name = CdataPlugin.ccppName[dloopCounter];
                     component.Number = -1;
